@@ -1,0 +1,13 @@
+using LORVORIX.MPE.Money;
+
+namespace LORVORIX.MPE.UI.Money
+{
+	public abstract class HtmlReport
+	{
+		public abstract string Generate();
+
+		public HtmlReport()
+		{
+		}
+	}
+}

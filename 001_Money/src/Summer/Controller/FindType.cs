@@ -1,0 +1,8 @@
+namespace LORVORIX.MPE.UI
+{
+	public enum FindType
+	{
+		Description = 1,
+		Amount
+	}
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace LORVORIX.MPE.DataMapper
+{
+    public class CurrencyNotFoundException : Exception
+    {
+        public CurrencyNotFoundException() : base("Currency not found.")
+        {}
+    }
+}

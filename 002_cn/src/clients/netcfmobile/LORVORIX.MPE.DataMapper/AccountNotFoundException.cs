@@ -1,0 +1,11 @@
+using System;
+
+namespace LORVORIX.MPE.DataMapper
+{
+	public class AccountNotFoundException : Exception
+	{
+		public AccountNotFoundException() : base("Account not found.")
+		{
+		}
+	}
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace LORVORIX.MPE.Database
+{
+    public class UnknownVersionException : Exception
+    {
+        public UnknownVersionException()
+            : base("Unknown database version.")
+        {
+        }
+    }
+}
