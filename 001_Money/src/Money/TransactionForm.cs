@@ -106,12 +106,12 @@ namespace LORVORIX.MPE.UI.Money
       this.labelEvery = new System.Windows.Forms.Label();
       this.numericUpDownEvery = new System.Windows.Forms.NumericUpDown();
       this.checkBoxRepeat = new System.Windows.Forms.CheckBox();
-      this.cancelButtonGeneral = new LORVORIX.MPE.UI.Money.CancelButton();
-      this.cancelButtonRepeat = new LORVORIX.MPE.UI.Money.CancelButton();
-      this.cancelButtonSplit = new LORVORIX.MPE.UI.Money.CancelButton();
-      this.dateTimePicker = new LORVORIX.MPE.UI.Money.DateTimePicker();
-      this.dateTimePickerStopAfter = new LORVORIX.MPE.UI.Money.DateTimePicker();
-      this.numericTextBoxAmount = new LORVORIX.MPE.UI.Money.NumericTextBox();
+      this.cancelButtonGeneral = new LORVORIX.MPE.UI.CancelButton();
+      this.cancelButtonRepeat = new LORVORIX.MPE.UI.CancelButton();
+      this.cancelButtonSplit = new LORVORIX.MPE.UI.CancelButton();
+      this.dateTimePicker = new LORVORIX.MPE.UI.DateTimePicker();
+      this.dateTimePickerStopAfter = new LORVORIX.MPE.UI.DateTimePicker();
+      this.numericTextBoxAmount = new LORVORIX.MPE.UI.NumericTextBox();
       this.checkBoxSplit = new System.Windows.Forms.CheckBox();
       this.listViewSplit = new System.Windows.Forms.ListView();
       this.columnHeaderSplitCategory = new System.Windows.Forms.ColumnHeader();
@@ -323,7 +323,7 @@ namespace LORVORIX.MPE.UI.Money
       // 
       // numericTextBoxAmount
       // 
-      this.numericTextBoxAmount.Format = new LORVORIX.MPE.UI.Money.AmountFormat();
+      this.numericTextBoxAmount.Format = new LORVORIX.MPE.UI.AmountFormat();
       // 
       // columnHeaderSplitCategory
       // 

@@ -8,6 +8,7 @@ using LORVORIX.MPE.Domain;
 using LORVORIX.MPE.Util;
 using LORVORIX.MPE.Util.Qif;
 using System.Windows.Forms;
+using Action = LORVORIX.MPE.Domain.Action;
 
 namespace LORVORIX.MPE.DataMapper
 {

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using Microsoft.WindowsCE.Forms;
 using LORVORIX.MPE.Domain;
-using LORVORIX.MPE.Driven;
 using System.Reflection;
 
 namespace LORVORIX.MPE.UI.TimeManagement
@@ -378,10 +377,10 @@ namespace LORVORIX.MPE.UI.TimeManagement
 			this.toolBar = new System.Windows.Forms.ToolBar();
 			this.toolBarButtonDailyView = new System.Windows.Forms.ToolBarButton();
 			this.toolBarButtonWeeklyView = new System.Windows.Forms.ToolBarButton();
-			this.dateTimePicker = new LORVORIX.MPE.UI.TimeManagement.DateTimePicker();
-			this.imageButtonPrevious = new LORVORIX.MPE.UI.TimeManagement.ImageButton();
-			this.imageButtonNext = new LORVORIX.MPE.UI.TimeManagement.ImageButton();
-			this.imageButtonGotoToday = new LORVORIX.MPE.UI.TimeManagement.ImageButton();
+			this.dateTimePicker = new LORVORIX.MPE.UI.DateTimePicker();
+			this.imageButtonPrevious = new LORVORIX.MPE.UI.ImageButton();
+			this.imageButtonNext = new LORVORIX.MPE.UI.ImageButton();
+			this.imageButtonGotoToday = new LORVORIX.MPE.UI.ImageButton();
 			this.panelWeeklyView = new System.Windows.Forms.Panel();
 			this.panelDailyView = new System.Windows.Forms.Panel();
 			this.panelTimeManagement = new System.Windows.Forms.Panel();
@@ -836,8 +835,8 @@ namespace LORVORIX.MPE.UI.TimeManagement
 			// 
 			// dateTimePicker
 			// 
-			this.dateTimePicker.Format = LORVORIX.MPE.UI.TimeManagement.DateTimePickerFormat.Custom;
-			this.dateTimePicker.Mode = LORVORIX.MPE.UI.TimeManagement.DateTimePickerMode.Date;
+			this.dateTimePicker.Format = LORVORIX.MPE.UI.DateTimePickerFormat.Custom;
+			this.dateTimePicker.Mode = LORVORIX.MPE.UI.DateTimePickerMode.Date;
 			this.dateTimePicker.Parent = this.panelNavigation;
 			this.dateTimePicker.ValueChanged += new System.EventHandler(this.dateTimePicker_ValueChanged);
 			// 

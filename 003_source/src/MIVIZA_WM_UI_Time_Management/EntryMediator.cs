@@ -2,12 +2,12 @@ using System;
 using System.Collections;
 using System.Drawing;
 using System.Windows.Forms;
-using LORVORIX.MIVIZA.Domain;
-using LORVORIX.MIVIZA.DataMapper;
+using LORVORIX.MPE.Domain;
+using LORVORIX.MPE.DataMapper;
 using Microsoft.WindowsCE.Forms;
 using System.Data;
 
-namespace LORVORIX.MIVIZA.UI.TimeManagement
+namespace LORVORIX.MPE.UI.TimeManagement
 {
 	/// <summary>
 	/// Mediates between the controls of the time entry form.
@@ -220,7 +220,7 @@ namespace LORVORIX.MIVIZA.UI.TimeManagement
 		/// </summary>
 		public void ShowProjects()
 		{
-			if (this.currentScreen.Size != ScreenSize.QuarterVGA
+			if (this.currentScreen.Size != ScreenSize.Small
 				|| (this.currentScreen.Orientation != ScreenOrientation.Landscape 
 				&& !this.currentScreen.IsSquare)) {
 
@@ -229,7 +229,7 @@ namespace LORVORIX.MIVIZA.UI.TimeManagement
 
 			FormManager.ShowDialogForm(this.formEntry, new ProjectsForm(this.formEntry));
 
-			if (this.currentScreen.Size != ScreenSize.QuarterVGA
+			if (this.currentScreen.Size != ScreenSize.Small
 				|| (this.currentScreen.Orientation != ScreenOrientation.Landscape 
 				&& !this.currentScreen.IsSquare)) {
 
@@ -243,7 +243,7 @@ namespace LORVORIX.MIVIZA.UI.TimeManagement
 		/// </summary>
 		public void ShowTasks()
 		{
-			if (this.currentScreen.Size != ScreenSize.QuarterVGA
+			if (this.currentScreen.Size != ScreenSize.Small
 				|| (this.currentScreen.Orientation != ScreenOrientation.Landscape 
 				&& !this.currentScreen.IsSquare)) {
 
@@ -252,7 +252,7 @@ namespace LORVORIX.MIVIZA.UI.TimeManagement
 
 			FormManager.ShowDialogForm(this.formEntry, new TasksForm(this.formEntry));
 
-			if (this.currentScreen.Size != ScreenSize.QuarterVGA
+			if (this.currentScreen.Size != ScreenSize.Small
 				|| (this.currentScreen.Orientation != ScreenOrientation.Landscape 
 				&& !this.currentScreen.IsSquare)) {
 
@@ -991,7 +991,7 @@ namespace LORVORIX.MIVIZA.UI.TimeManagement
 			if (!this.inputPanel.Enabled) {
 				// check if we need to resize the controls in order
 				// to be visible in with input panel.
-				if (this.currentScreen.Size != ScreenSize.QuarterVGA
+				if (this.currentScreen.Size != ScreenSize.Small
 					|| (this.currentScreen.Orientation != ScreenOrientation.Landscape 
 					&& !this.currentScreen.IsSquare)) {
 

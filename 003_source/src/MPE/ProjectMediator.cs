@@ -9,7 +9,6 @@ using LORVORIX.MPE;
 using LORVORIX.MPE.Domain;
 using LORVORIX.MPE.Util;
 using LORVORIX.MPE.DataMapper;
-using LORVORIX.MPE.Resources;
 
 namespace LORVORIX.MPE.UI.TimeManagement
 {
@@ -156,14 +155,14 @@ namespace LORVORIX.MPE.UI.TimeManagement
 			 * sometimes when the click event was being generated. In the new TasksForm the keyboard
 			 * will be off, and we will set it back on when we return to the ProjectForm.
 			 */
-			if (!(currentScreen.Size == ScreenSize.Portrait &&
-				(currentScreen.Orientation == ScreenOrientation.Square || currentScreen.IsSquare))) {
+			if (!(currentScreen.Size == ScreenSize.Small &&
+				(currentScreen.Orientation == ScreenOrientation.Landscape || currentScreen.IsSquare))) {
 				inputPanel.Enabled = false;
 			}
 			FormManager.ShowDialogForm(formProject, new TasksForm(formProject));
 			/* Restore onscreen keyboard */
-			if (!(currentScreen.Size == ScreenSize.Portrait &&
-				(currentScreen.Orientation == ScreenOrientation.Square || currentScreen.IsSquare))) {
+			if (!(currentScreen.Size == ScreenSize.Small &&
+				(currentScreen.Orientation == ScreenOrientation.Landscape || currentScreen.IsSquare))) {
 				inputPanel.Enabled = true;
 			}
 		}
@@ -447,8 +446,8 @@ namespace LORVORIX.MPE.UI.TimeManagement
 			hScrollBarTasks = (HScrollBar) dataGridTasks.GetType().GetField("m_sbHorz", BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.GetField).GetValue(dataGridTasks);
 
 			if (!inputPanel.Enabled) {
-				if (!(currentScreen.Size == ScreenSize.Portrait &&
-					(currentScreen.Orientation == ScreenOrientation.Square || currentScreen.IsSquare))) {
+				if (!(currentScreen.Size == ScreenSize.Small &&
+					(currentScreen.Orientation == ScreenOrientation.Landscape || currentScreen.IsSquare))) {
 					this.dontUpdateInputPanel = true;
 					inputPanel.Enabled = true; // Enable input panel
 					this.dontUpdateInputPanel = false;

@@ -2,10 +2,10 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 
-using LORVORIX.MIVIZA.Domain;
-using LORVORIX.MIVIZA.DataMapper;
+using LORVORIX.MPE.Domain;
+using LORVORIX.MPE.DataMapper;
 
-namespace LORVORIX.MIVIZA.UI.TimeManagement 
+namespace LORVORIX.MPE.UI.TimeManagement 
 {
 	/// <summary>
 	/// Форма списка проектов

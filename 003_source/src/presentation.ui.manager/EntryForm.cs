@@ -6,7 +6,6 @@ using System.Resources;
 using System.Windows.Forms;
 using Microsoft.WindowsCE.Forms;
 using LORVORIX.MPE.Domain;
-using LORVORIX.MPE.Service;
 
 namespace LORVORIX.MPE.UI.TimeManagement
 {
@@ -264,8 +263,8 @@ namespace LORVORIX.MPE.UI.TimeManagement
             this.labelTask = new System.Windows.Forms.Label();
             this.comboBoxTask = new System.Windows.Forms.ComboBox();
             this.labelHMinutes = new System.Windows.Forms.Label();
-            this.numericTextBoxHMinutes = new LORVORIX.MPE.UI.TimeManagement.NumericTextBox();
-            this.numericTextBoxHHours = new LORVORIX.MPE.UI.TimeManagement.NumericTextBox();
+            this.numericTextBoxHMinutes = new LORVORIX.MPE.UI.NumericTextBox();
+            this.numericTextBoxHHours = new LORVORIX.MPE.UI.NumericTextBox();
             this.labelHHours = new System.Windows.Forms.Label();
             this.labelHours = new System.Windows.Forms.Label();
             this.comboBoxProject = new System.Windows.Forms.ComboBox();
@@ -288,11 +287,11 @@ namespace LORVORIX.MPE.UI.TimeManagement
             this.checkBoxRecurrence = new System.Windows.Forms.CheckBox();
             this.mainMenu = new System.Windows.Forms.MainMenu();
             this.pictureBoxRecurring = new System.Windows.Forms.PictureBox();
-            this.dateTimePickerDate = new LORVORIX.MPE.UI.TimeManagement.DateTimePicker();
-            this.dateTimePickerStartDate = new LORVORIX.MPE.UI.TimeManagement.DateTimePicker();
-            this.dateTimePickerEndDate = new LORVORIX.MPE.UI.TimeManagement.DateTimePicker();
-            this.cancelButtonGeneral = new LORVORIX.MPE.UI.TimeManagement.CancelButton();
-            this.cancelButtonRecurrence = new LORVORIX.MPE.UI.TimeManagement.CancelButton();
+            this.dateTimePickerDate = new LORVORIX.MPE.UI.DateTimePicker();
+            this.dateTimePickerStartDate = new LORVORIX.MPE.UI.DateTimePicker();
+            this.dateTimePickerEndDate = new LORVORIX.MPE.UI.DateTimePicker();
+            this.cancelButtonGeneral = new LORVORIX.MPE.UI.CancelButton();
+            this.cancelButtonRecurrence = new LORVORIX.MPE.UI.CancelButton();
             this.panelEntry = new System.Windows.Forms.Panel();
             this.labelComment = new System.Windows.Forms.Label();
             this.menuItemTools = new System.Windows.Forms.MenuItem();
@@ -427,12 +426,12 @@ namespace LORVORIX.MPE.UI.TimeManagement
             // 
             // numericTextBoxHMinutes
             // 
-            this.numericTextBoxHMinutes.Format = new LORVORIX.MPE.UI.TimeManagement.MinuteFormat();
+            this.numericTextBoxHMinutes.Format = new LORVORIX.MPE.UI.MinuteFormat();
             this.numericTextBoxHMinutes.MaxLength = 2;
             // 
             // numericTextBoxHHours
             // 
-            this.numericTextBoxHHours.Format = new LORVORIX.MPE.UI.TimeManagement.IntegerFormat();
+            this.numericTextBoxHHours.Format = new LORVORIX.MPE.UI.IntegerFormat();
             this.numericTextBoxHHours.MaxLength = 2;
             // 
             // labelHHours
@@ -598,12 +597,12 @@ namespace LORVORIX.MPE.UI.TimeManagement
             // 
             // dateTimePickerDate
             // 
-            this.dateTimePickerDate.Format = LORVORIX.MPE.UI.TimeManagement.DateTimePickerFormat.Short;
+            this.dateTimePickerDate.Format = LORVORIX.MPE.UI.DateTimePickerFormat.Short;
             this.dateTimePickerDate.ValueChanged += new System.EventHandler(this.dateTimePickerDate_ValueChanged);
             // 
             // dateTimePickerStartDate
             // 
-            this.dateTimePickerStartDate.Format = LORVORIX.MPE.UI.TimeManagement.DateTimePickerFormat.Short;
+            this.dateTimePickerStartDate.Format = LORVORIX.MPE.UI.DateTimePickerFormat.Short;
             this.dateTimePickerStartDate.Enabled = false;
             this.dateTimePickerStartDate.ValueChanged += new System.EventHandler(this.dateTimePickerStartDate_ValueChanged);
             this.dateTimePickerStartDate.CloseUp += new System.EventHandler(this.dateTimePickerStartDate_CloseUp);
@@ -611,7 +610,7 @@ namespace LORVORIX.MPE.UI.TimeManagement
             // 
             // dateTimePickerEndDate
             // 
-            this.dateTimePickerEndDate.Format = LORVORIX.MPE.UI.TimeManagement.DateTimePickerFormat.Short;
+            this.dateTimePickerEndDate.Format = LORVORIX.MPE.UI.DateTimePickerFormat.Short;
             this.dateTimePickerEndDate.Enabled = false;
             this.dateTimePickerEndDate.CloseUp += new System.EventHandler(this.dateTimePickerEndDate_CloseUp);
             this.dateTimePickerEndDate.DropDown += new System.EventHandler(this.dateTimePickerEndDate_DropDown);

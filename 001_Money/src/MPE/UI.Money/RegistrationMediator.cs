@@ -65,8 +65,8 @@ namespace LORVORIX.MPE.UI.Money
 
 			// We can't be evil :)
 			if(!inputPanel.Enabled
-				&& ((currentScreen.Size != ScreenSize.LargeResolution)
-				|| (currentScreen.Orientation != ScreenOrientation.Angle90
+				&& ((currentScreen.Size != ScreenSize.Small)
+				|| (currentScreen.Orientation != ScreenOrientation.Landscape
 				&& !currentScreen.IsSquare)
 				))
 			{

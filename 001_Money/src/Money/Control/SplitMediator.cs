@@ -236,11 +236,11 @@ namespace LORVORIX.MPE.UI.Money
 				DataRow row = categories.Tables[0].Rows[i];
 				int id = (int) row["Id"];
 
-				if ((CategoryType) row["TypeId"] == CategoryType.INCOME)
+				if ((CategoryType) row["TypeId"] == CategoryType.Income)
 				{
 					this.comboBoxCategory.Items.Add("(I) " + row["Path"]);
 				}
-				else if ((CategoryType) row["TypeId"] == CategoryType.EXPENSE)
+				else if ((CategoryType) row["TypeId"] == CategoryType.Expense)
 				{
 					this.comboBoxCategory.Items.Add("(E) " + row["Path"]);
 				}

@@ -10,7 +10,7 @@ namespace LORVORIX.MPE.UI.Money
 		{
 		}
 
-		public static void Insert(LORVORIX.MPE.Domain.Split split) 
+		public static void Insert(Split split) 
 		{
 			for (int i = 0; i < observers.Count; i++)
 			{
@@ -19,7 +19,7 @@ namespace LORVORIX.MPE.UI.Money
 			}
 		}
 
-		public static void Update(LORVORIX.MPE.Domain.Split split) 
+		public static void Update(Split split) 
 		{
 			for (int i = 0; i < observers.Count; i++)
 			{

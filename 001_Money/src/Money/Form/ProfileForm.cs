@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 
 using Microsoft.WindowsCE.Forms;
-using MPE.MonoCF.Data;
 
 using LORVORIX.MPE.DataMapper;
 using LORVORIX.MPE.Domain;

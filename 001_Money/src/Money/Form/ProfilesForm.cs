@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 
 using Microsoft.WindowsCE.Forms;
-using MPE.MonoCF.Data;
 
 using LORVORIX.MPE.Domain;
 

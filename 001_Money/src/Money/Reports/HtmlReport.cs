@@ -1,4 +1,3 @@
-using LORVORIX.MPE.Money;
 
 namespace LORVORIX.MPE.UI.Money
 {

@@ -2,6 +2,7 @@ namespace LORVORIX.MPE.UI.Money
 {
 	using System;
 	using System.Windows.Forms;
+	using Screen = LORVORIX.MPE.UI.Screen;
 	using System.Drawing;
 	using Microsoft.WindowsCE.Forms;
 	using LORVORIX.MPE.UI.Money;

@@ -5,6 +5,7 @@ using System.Text;
 using LORVORIX.MPE.Database;
 
 using LORVORIX.MPE.Domain;
+using InTheHand.AdoceNet;
 
 namespace LORVORIX.MPE.DataMapper
 {

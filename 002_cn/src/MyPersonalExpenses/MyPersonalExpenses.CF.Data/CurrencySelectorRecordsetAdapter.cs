@@ -2,6 +2,7 @@ using System;
 using System.Data;
 
 using LORVORIX.MPE.Database;
+using InTheHand.AdoceNet;
 
 namespace LORVORIX.MPE.DataMapper
 {

@@ -1,7 +1,7 @@
-using LORVORIX.MIVIZA.Util;
-using LORVORIX.MIVIZA.Domain;
+using LORVORIX.MPE.Util;
+using LORVORIX.MPE.Domain;
 
-namespace LORVORIX.MIVIZA.UI.TimeManagement {
+namespace LORVORIX.MPE.UI.TimeManagement {
 	public interface HtmlReport {
 		string Generate(TimeManagementReportFilters filters);
 	}

@@ -224,7 +224,7 @@ namespace LORVORIX.MPE.UI.TimeManagement
 					SetRecordingEntry(data.Entries[listViewDailyView.SelectedIndices[0]]);
 
 					menuItemContextType.Enabled = true;
-					if(data.Entries[listViewDailyView.SelectedIndices[0]].Type == EntryType.REPORTED)
+					if(data.Entries[listViewDailyView.SelectedIndices[0]].Type == EntryType.Reported)
 					{
 						menuItemContextReported.Checked = true;
 						menuItemContextScheduled.Checked = false;
@@ -274,7 +274,7 @@ namespace LORVORIX.MPE.UI.TimeManagement
 						{
 							SetRecordingEntry(data.CurrentWeek.Days[listViewWeeklyView.SelectedIndices[0]].Entries[0]);
 
-							if(data.CurrentWeek.Days[listViewWeeklyView.SelectedIndices[0]].Entries[0].Type == EntryType.REPORTED)
+							if(data.CurrentWeek.Days[listViewWeeklyView.SelectedIndices[0]].Entries[0].Type == EntryType.Reported)
 							{
 								menuItemContextReported.Checked = true;
 								menuItemContextScheduled.Checked = false;
@@ -706,12 +706,12 @@ namespace LORVORIX.MPE.UI.TimeManagement
 
 		public void SetReported()
 		{
-			SetEntryType(EntryType.REPORTED);
+			SetEntryType(EntryType.Reported);
 		}
 
 		public void SetScheduled()
 		{
-			SetEntryType(EntryType.SCHEDULED);
+			SetEntryType(EntryType.Scheduled);
 		}
 
 		public void SynchronizeRecordingTime()
@@ -746,11 +746,11 @@ namespace LORVORIX.MPE.UI.TimeManagement
 							}
 						}
 
-						if (entry.Type == EntryType.SCHEDULED)
+						if (entry.Type == EntryType.Scheduled)
 						{
 							scheduledHours = scheduledHours.Add(hours);
 						}
-						else if (entry.Type == EntryType.REPORTED)
+						else if (entry.Type == EntryType.Reported)
 						{
 							reportedHours = reportedHours.Add(hours);
 						}
@@ -782,11 +782,11 @@ namespace LORVORIX.MPE.UI.TimeManagement
 								hours = new Hours(new DateTime(entry.RecordingTime), DateTime.Now);
 							}
 
-							if (entry.Type == EntryType.SCHEDULED)
+							if (entry.Type == EntryType.Scheduled)
 							{
 								dayScheduledHours = dayScheduledHours.Add(hours);
 							}
-							else if (entry.Type == EntryType.REPORTED)
+							else if (entry.Type == EntryType.Reported)
 							{
 								dayReportedHours = dayReportedHours.Add(hours);
 							}
@@ -1589,11 +1589,11 @@ namespace LORVORIX.MPE.UI.TimeManagement
 						lvi.ImageIndex = -1;
 					}
 
-					if (type == EntryType.SCHEDULED)
+					if (type == EntryType.Scheduled)
 					{
 						scheduledHours = scheduledHours.Add(hours);
 					}
-					else if (type == EntryType.REPORTED)
+					else if (type == EntryType.Reported)
 					{
 						reportedHours = reportedHours.Add(hours);
 					}
@@ -1680,11 +1680,11 @@ namespace LORVORIX.MPE.UI.TimeManagement
 					hours = new Hours(new DateTime((long)entries.Rows[i]["RecordingTime"]), DateTime.Now);
 				}
 
-				if (type == EntryType.SCHEDULED)
+				if (type == EntryType.Scheduled)
 				{
 					scheduledHours = scheduledHours.Add(hours);
 				}
-				else if (type == EntryType.REPORTED)
+				else if (type == EntryType.Reported)
 				{
 					reportedHours = reportedHours.Add(hours);
 				}

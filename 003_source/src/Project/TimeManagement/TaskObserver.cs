@@ -1,6 +1,6 @@
-using LORVORIX.MIVIZA.Domain;
+using LORVORIX.MPE.Domain;
 
-namespace LORVORIX.MIVIZA.UI.TimeManagement {
+namespace LORVORIX.MPE.UI.TimeManagement {
 	public interface TaskObserver {
 		void NotifyInsertTask(Task task);
 		void NotifyUpdateTask(Task task);

@@ -4,10 +4,10 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Reflection;
 
-using LORVORIX.MIVIZA.Util;
-using LORVORIX.MIVIZA.DataMapper;
+using LORVORIX.MPE.Util;
+using LORVORIX.MPE.DataMapper;
 
-namespace LORVORIX.MIVIZA.UI.TimeManagement {
+namespace LORVORIX.MPE.UI.TimeManagement {
 	public class TimeManagementSplashForm:Form,PulseObserver {
 		private System.Windows.Forms.Label           labelCopyright;
 		private System.Windows.Forms.ProgressBar     progressBar;
@@ -25,7 +25,7 @@ namespace LORVORIX.MIVIZA.UI.TimeManagement {
 			InitializeComponents();
 
 			Text=ApplicationSingleton.ApplicationName;
-			pictureBox.Image=new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("LORVORIX.MIVIZA.UI.TimeManagement.Time.jpg"));
+			pictureBox.Image=new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("LORVORIX.MPE.UI.TimeManagement.Time.jpg"));
 			labelVersion.Text=VersionSingleton.Name;
 
 			pulseNotifier=new PulseNotifier();

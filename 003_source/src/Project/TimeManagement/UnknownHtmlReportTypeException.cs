@@ -1,6 +1,6 @@
 using System;
 
-namespace LORVORIX.MIVIZA.UI.TimeManagement {
+namespace LORVORIX.MPE.UI.TimeManagement {
 	public class UnknownHtmlReportTypeException:Exception {
 		public UnknownHtmlReportTypeException():base("Unknown html report type.") {
 		}

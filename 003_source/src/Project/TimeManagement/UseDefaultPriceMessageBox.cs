@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 
-namespace LORVORIX.MIVIZA.UI.TimeManagement {
+namespace LORVORIX.MPE.UI.TimeManagement {
 	public class UseDefaultPriceMessageBox {
 		public UseDefaultPriceMessageBox() {
 		}

@@ -42,7 +42,7 @@ namespace LORVORIX.MPE.UI.TimeManagement
 
 			if (!inputPanel.Enabled)
 			{
-				if (currentScreen.Size != ScreenSize.SIZE_240_240 || (currentScreen.Orientation != ScreenOrientation.PORTRAIT_REVERSE && !currentScreen.IsSquare))
+				if (currentScreen.Size != ScreenSize.Small || (currentScreen.Orientation != ScreenOrientation.Landscape && !currentScreen.IsSquare))
 				{
 					dontUpdateInputPanel = true;
 					inputPanel.Enabled = true;
@@ -68,7 +68,7 @@ namespace LORVORIX.MPE.UI.TimeManagement
 
 			if (!inputPanel.Enabled)
 			{
-				if (currentScreen.Size != ScreenSize.SIZE_240_240 || (currentScreen.Orientation != ScreenOrientation.PORTRAIT_REVERSE && !currentScreen.IsSquare))
+				if (currentScreen.Size != ScreenSize.Small || (currentScreen.Orientation != ScreenOrientation.Landscape && !currentScreen.IsSquare))
 				{
 					dontUpdateInputPanel = true;
 					inputPanel.Enabled = true;

@@ -1,6 +1,5 @@
 using System.Collections;
 using LORVORIX.MPE.Domain;
-using LORVORIX.MPE.UI.Util;
 
 namespace LORVORIX.MPE.UI.TimeManagement
 {

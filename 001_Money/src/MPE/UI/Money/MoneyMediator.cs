@@ -7,6 +7,8 @@ namespace LORVORIX.MPE.UI.Money
     using System.Reflection;
     using System.Collections;
     using System.Windows.Forms;
+    using Screen = LORVORIX.MPE.UI.Screen;
+    using DateTimePicker = LORVORIX.MPE.UI.DateTimePicker;
 
     using Microsoft.WindowsCE.Forms;
 
@@ -14,7 +16,7 @@ namespace LORVORIX.MPE.UI.Money
     using LORVORIX.MPE.Domain;
     using LORVORIX.MPE.Database;
     using LORVORIX.MPE.DataMapper;
-    using LORVORIX.MPE.Framework;
+    using Action = LORVORIX.MPE.Domain.Action;
 
     public class MoneyMediator
     {
@@ -789,7 +791,7 @@ namespace LORVORIX.MPE.UI.Money
 
         public void ShowTransactionReport()
         {
-            FormManager.ShowDialogForm(formMoney, new ReportFiltersForm(formMoney, MoneyReport.Transaction));
+            FormManager.ShowDialogForm(formMoney, new ReportFiltersForm(formMoney, MoneyReport.Transactions));
         }
 
         public void ShowInformation()
@@ -1954,7 +1956,7 @@ namespace LORVORIX.MPE.UI.Money
                         amount = (double) dataTable.Rows[i]["Amount"];
                     }
 
-                    if ((int) dataTable.Rows[i]["ActionId"] == (int) Action.Expense && amount != 0)
+                    if ((int) dataTable.Rows[i]["ActionId"] == (int) Action.Debit && amount != 0)
                     {
                         transaction.SubItems.Add("-" + Formator.Format(amount));
                     }
@@ -2006,7 +2008,7 @@ namespace LORVORIX.MPE.UI.Money
                         amount = (double) dataTable.Rows[i]["Amount"];
                     }
 
-                    if ((int) dataTable.Rows[i]["ActionId"] == (int) Action.Expense && amount != 0)
+                    if ((int) dataTable.Rows[i]["ActionId"] == (int) Action.Debit && amount != 0)
                     {
                         transaction.SubItems.Add("-" + Formator.Format(amount));
                     }

@@ -344,7 +344,7 @@ namespace LORVORIX.MPE.UI.Money
 					}
 
 					double destinationExchangeRatio;
-					if (destinationCategory.Type == CategoryType.Transfert)
+					if (destinationCategory.Type == CategoryType.Transfer)
 					{
 						// Compute transfer exchange ratio
 						destinationExchangeRatio =

@@ -1,11 +1,11 @@
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
-using LORVORIX.MIVIZA.UI.Money;
-using LORVORIX.MIVIZA.Domain;
+using LORVORIX.MPE.UI.Money;
+using LORVORIX.MPE.Domain;
 using Microsoft.WindowsCE.Forms;
 
-namespace LORVORIX.MIVIZA.UI.Money {
+namespace LORVORIX.MPE.UI.Money {
     public class ReportFiltersForm : Form	{
 		#region Fields
         #region Forms Fields

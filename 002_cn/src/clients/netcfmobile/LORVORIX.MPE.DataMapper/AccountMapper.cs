@@ -5,6 +5,7 @@ using System.Text;
 using LORVORIX.MPE.Database;
 using LORVORIX.MPE.Domain;
 using System.Windows.Forms;
+using Action = LORVORIX.MPE.Domain.Action;
 
 namespace LORVORIX.MPE.DataMapper
 {
@@ -17,7 +18,7 @@ namespace LORVORIX.MPE.DataMapper
 		public static int Count()
 		{
 			Recordset rs = new Recordset();
-			rs.Open("Accounts", ConnectionSingleton.Get(), LockType.adLockReadOnly);
+			rs.Open("Accounts", ConnectionSingleton.Get(), LockType.ReadOnly);
 			try
 			{
 				return rs.Count;
@@ -42,7 +43,7 @@ namespace LORVORIX.MPE.DataMapper
 			sql.Append(" Order By Accounts.Name;");
 			
 			Recordset rs = new Recordset();
-			rs.Open(sql.ToString(), ConnectionSingleton.Get(), LockType.adLockReadOnly);
+			rs.Open(sql.ToString(), ConnectionSingleton.Get(), LockType.ReadOnly);
 			try
 			{
 				return new AccountViewListRecordsetAdapter().Fill(rs);
@@ -71,7 +72,7 @@ namespace LORVORIX.MPE.DataMapper
 			sql.Append(" Order By Name");
 			
 			Recordset rs = new Recordset();
-			rs.Open(sql.ToString(), ConnectionSingleton.Get(), LockType.adLockReadOnly);
+			rs.Open(sql.ToString(), ConnectionSingleton.Get(), LockType.ReadOnly);
 			try
 			{
 				return new AccountSelectorRecordsetAdapter().Fill(rs);
@@ -98,7 +99,7 @@ namespace LORVORIX.MPE.DataMapper
 			sql.Append(" And Name = ");
 			sql.Append(SqlParameterEncoder.Encode(name));
 
-			rs.Open(sql.ToString(), ConnectionSingleton.Get(), LockType.adLockReadOnly);
+			rs.Open(sql.ToString(), ConnectionSingleton.Get(), LockType.ReadOnly);
 			 
 			try
 			{
@@ -133,7 +134,7 @@ namespace LORVORIX.MPE.DataMapper
 			sql.Append("Where Id = ");
 			sql.Append(SqlParameterEncoder.Encode(id));
 			
-			rs.Open(sql.ToString(), ConnectionSingleton.Get(), LockType.adLockReadOnly);
+			rs.Open(sql.ToString(), ConnectionSingleton.Get(), LockType.ReadOnly);
 			 
 			try
 			{
@@ -171,7 +172,7 @@ namespace LORVORIX.MPE.DataMapper
 			//--
 			
 			Recordset rs = new Recordset();
-			rs.Open("Accounts", ConnectionSingleton.Get(), LockType.adLockOptimistic, CommandType.TableDirect);
+			rs.Open("Accounts", ConnectionSingleton.Get(), LockType.Optimistic, CommandType.TableDirect);
 			 
 			try
 			{
@@ -235,7 +236,7 @@ namespace LORVORIX.MPE.DataMapper
 			sql.Append("Where Id = ");
 			sql.Append(SqlParameterEncoder.Encode(account.Id));
 
-			rs.Open(sql.ToString(), ConnectionSingleton.Get(), LockType.adLockOptimistic);
+			rs.Open(sql.ToString(), ConnectionSingleton.Get(), LockType.Optimistic);
 			 
 			try
 			{
@@ -316,7 +317,7 @@ namespace LORVORIX.MPE.DataMapper
 			sql.Append("Where Id = ");
 			sql.Append(SqlParameterEncoder.Encode(id));
 			
-			rs.Open(sql.ToString(), ConnectionSingleton.Get(), LockType.adLockOptimistic);
+			rs.Open(sql.ToString(), ConnectionSingleton.Get(), LockType.Optimistic);
 			 
 			try
 			{
@@ -346,7 +347,7 @@ namespace LORVORIX.MPE.DataMapper
 			sql.Append("Where Id = ");
 			sql.Append(SqlParameterEncoder.Encode(accountId));
 
-			rs.Open(sql.ToString(), ConnectionSingleton.Get(), LockType.adLockOptimistic);
+			rs.Open(sql.ToString(), ConnectionSingleton.Get(), LockType.Optimistic);
 			 
 			try
 			{
@@ -384,7 +385,7 @@ namespace LORVORIX.MPE.DataMapper
 			sql.Append("Where ProfileId = ");
 			sql.Append(SqlParameterEncoder.Encode(profileId));
 			
-			rs.Open(sql.ToString(), ConnectionSingleton.Get(), LockType.adLockOptimistic);
+			rs.Open(sql.ToString(), ConnectionSingleton.Get(), LockType.Optimistic);
 			
 			try
 			{
@@ -414,7 +415,7 @@ namespace LORVORIX.MPE.DataMapper
 			Connection conn = ConnectionSingleton.Get();
 
 			Recordset rs = new Recordset();
-			rs.Open("Accounts", conn, LockType.adLockOptimistic, CommandType.TableDirect);
+			rs.Open("Accounts", conn, LockType.Optimistic, CommandType.TableDirect);
 			try
 			{
 				while (!rs.EOF)
@@ -432,7 +433,7 @@ namespace LORVORIX.MPE.DataMapper
 					sql.Append(" And Scheduled = 0");
 					
 					Recordset rs1 = new Recordset();
-					rs1.Open(sql.ToString(), conn, LockType.adLockReadOnly);
+					rs1.Open(sql.ToString(), conn, LockType.ReadOnly);
 					try
 					{
 						while (!rs1.EOF)

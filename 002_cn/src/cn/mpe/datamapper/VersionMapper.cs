@@ -10,7 +10,7 @@ namespace LORVORIX.MPE.DataMapper {
 			if (VersionSingleton.DemoVersion) {
 				Recordset rs = new Recordset();
 				// check if database limit is not reached
-				rs.Open("Projects", ConnectionSingleton.Get(), LockType.adLockReadOnly, System.Data.CommandType.TableDirect);
+				rs.Open("Projects", ConnectionSingleton.Get(), LockType.ReadOnly, System.Data.CommandType.TableDirect);
 				try {
 					if (rs.Count >= 5) throw new ProjectListLimitReachedException();
 				} finally {
@@ -24,7 +24,7 @@ namespace LORVORIX.MPE.DataMapper {
 			if (VersionSingleton.DemoVersion) {
 				Recordset rs = new Recordset();
 				// check if database limit is not reached
-				rs.Open("Entries", ConnectionSingleton.Get(), LockType.adLockReadOnly, System.Data.CommandType.TableDirect);
+				rs.Open("Entries", ConnectionSingleton.Get(), LockType.ReadOnly, System.Data.CommandType.TableDirect);
 				try {
 					if (rs.Count >= 50) throw new EntryListLimitReachedException();
 				} finally {
@@ -38,7 +38,7 @@ namespace LORVORIX.MPE.DataMapper {
 			if (VersionSingleton.DemoVersion) {
 				Recordset rs = new Recordset();
 				// check if database limit is not reached
-				rs.Open("Accounts", ConnectionSingleton.Get(), LockType.adLockReadOnly, System.Data.CommandType.TableDirect);
+				rs.Open("Accounts", ConnectionSingleton.Get(), LockType.ReadOnly, System.Data.CommandType.TableDirect);
 				try {
 					if (rs.Count >= 5) throw new AccountListLimitReachedException();
 				} finally {
@@ -52,7 +52,7 @@ namespace LORVORIX.MPE.DataMapper {
 			if (VersionSingleton.DemoVersion) {
 				Recordset rs = new Recordset();
 				// check if database limit is not reached
-				rs.Open("Transactions", ConnectionSingleton.Get(), LockType.adLockReadOnly, System.Data.CommandType.TableDirect);
+				rs.Open("Transactions", ConnectionSingleton.Get(), LockType.ReadOnly, System.Data.CommandType.TableDirect);
 				try {
 					if (rs.Count >= 50) throw new TransactionListLimitReachedException();
 				} finally {

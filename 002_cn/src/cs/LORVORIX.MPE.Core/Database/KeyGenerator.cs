@@ -46,7 +46,7 @@ namespace LORVORIX.MPE.Database
             sql.Append(SqlParameterEncoder.Encode(keyName));
             recordset = new Recordset();
             recordset.Open(sql.ToString(), connection
-                , LockType.adLockOptimistic);
+                , LockType.Optimistic);
             if (recordset.BOF && recordset.EOF)
             {
                 recordset.AddNew();
@@ -118,7 +118,7 @@ namespace LORVORIX.MPE.Database
             sql.Append(SqlParameterEncoder.Encode(keyName));
             Recordset recordset = new Recordset();
             recordset.Open(sql.ToString(), connection
-                , LockType.adLockOptimistic);
+                , LockType.Optimistic);
             try
             {
                 if (recordset.BOF && recordset.EOF)
@@ -166,7 +166,7 @@ namespace LORVORIX.MPE.Database
             sql.Append(SqlParameterEncoder.Encode(keyName));
             Recordset recordset = new Recordset();
             recordset.Open(sql.ToString(), ConnectionSingleton.Get()
-                , LockType.adLockOptimistic);
+                , LockType.Optimistic);
             try
             {
                 if (recordset.BOF && recordset.EOF)

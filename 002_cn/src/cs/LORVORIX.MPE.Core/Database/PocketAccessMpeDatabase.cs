@@ -208,7 +208,7 @@ namespace LORVORIX.MPE.Database
             sb.Append(SqlParameterEncoder.Encode(paramName));
 
             Recordset recordset = new Recordset();
-            recordset.Open(sb.ToString(), connection, LockType.adLockReadOnly);
+            recordset.Open(sb.ToString(), connection, LockType.ReadOnly);
             try
             {
                 if (recordset.BOF && recordset.EOF)

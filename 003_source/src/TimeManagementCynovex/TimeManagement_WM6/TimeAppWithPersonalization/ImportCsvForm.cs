@@ -2,13 +2,12 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using System.ComponentModel;
-using LORVORIX.MIVIZA.UI.TimeManagement.Cynovex;
+using LORVORIX.MPE.UI.TimeManagement.Cynovex;
 using Microsoft.WindowsCE.Forms;
 using Microsoft.Win32;
-using LORVORIX.MIVIZA.DataAccess;
 using System.Reflection;
 
-namespace LORVORIX.MIVIZA.UI.TimeManagement
+namespace LORVORIX.MPE.UI.TimeManagement
 {
 	public class ImportCsvForm : Form
 	{
@@ -64,9 +63,9 @@ namespace LORVORIX.MIVIZA.UI.TimeManagement
 			// imageList
 			//
 			this.imageList.ImageSize = new Size(16, 16);
-			this.imageList.Images.Add(new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("LORVORIX.MIVIZA.UI.TimeManagement.ClosedFolder.bmp")));
-			this.imageList.Images.Add(new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("LORVORIX.MIVIZA.UI.TimeManagement.OpenedFolder.bmp")));
-			this.imageList.Images.Add(new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("LORVORIX.MIVIZA.UI.TimeManagement.Document.bmp")));
+			this.imageList.Images.Add(new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("LORVORIX.MPE.UI.TimeManagement.ClosedFolder.bmp")));
+			this.imageList.Images.Add(new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("LORVORIX.MPE.UI.TimeManagement.OpenedFolder.bmp")));
+			this.imageList.Images.Add(new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("LORVORIX.MPE.UI.TimeManagement.Document.bmp")));
 			//
 			// listViewFiles
 			//

@@ -251,8 +251,8 @@ namespace LORVORIX.MPE.UI.Money
 
         public void SetIcon()
         {
-            if ( ( ( currentScreen.Size ) != ScreenSize.MEDIUM )
-                || ( ( ( currentScreen.Orientation ) != ScreenOrientation.PORTRAIT )
+            if ( ( ( currentScreen.Size ) != ScreenSize.Small )
+                || ( ( ( currentScreen.Orientation ) != ScreenOrientation.Landscape )
                 && !( currentScreen.IsSquare ) ) )
             {
                 inputPanel.Enabled = false;
@@ -266,8 +266,8 @@ namespace LORVORIX.MPE.UI.Money
                 SetIcon( iconsForm.IconId );
             }
 
-            if ( ( ( currentScreen.Size ) != ScreenSize.MEDIUM )
-                || ( ( ( currentScreen.Orientation ) != ScreenOrientation.PORTRAIT )
+            if ( ( ( currentScreen.Size ) != ScreenSize.Small )
+                || ( ( ( currentScreen.Orientation ) != ScreenOrientation.Landscape )
                 && !( currentScreen.IsSquare ) ) )
             {
                 inputPanel.Enabled = true;
@@ -276,8 +276,8 @@ namespace LORVORIX.MPE.UI.Money
 
         public void ShowCurrencies()
         {
-            if ( ( ( currentScreen.Size ) != ScreenSize.MEDIUM )
-                || ( ( ( currentScreen.Orientation ) != ScreenOrientation.PORTRAIT )
+            if ( ( ( currentScreen.Size ) != ScreenSize.Small )
+                || ( ( ( currentScreen.Orientation ) != ScreenOrientation.Landscape )
                 && !(currentScreen.IsSquare) ) )
             {
                 inputPanel.Enabled = false;
@@ -286,8 +286,8 @@ namespace LORVORIX.MPE.UI.Money
             CurrenciesForm currenciesForm = new CurrenciesForm( formAccount );
             FormManager.ShowDialogForm( formAccount, currenciesForm );
 
-            if ( ( ( currentScreen.Size ) != ScreenSize.MEDIUM )
-                || ( ( ( currentScreen.Orientation ) != ScreenOrientation.PORTRAIT )
+            if ( ( ( currentScreen.Size ) != ScreenSize.Small )
+                || ( ( ( currentScreen.Orientation ) != ScreenOrientation.Landscape )
                 && !( currentScreen.IsSquare ) ) )
             {
                 inputPanel.Enabled = true;
@@ -542,8 +542,8 @@ namespace LORVORIX.MPE.UI.Money
             // input panel
             if ( !inputPanel.Enabled )
             {
-                if ( ( ( currentScreen.Size ) != ScreenSize.MEDIUM )
-                    || ( ( ( currentScreen.Orientation ) != ScreenOrientation.PORTRAIT )
+                if ( ( ( currentScreen.Size ) != ScreenSize.Small )
+                    || ( ( ( currentScreen.Orientation ) != ScreenOrientation.Landscape )
                     && !( currentScreen.IsSquare ) ) )
                 {
                     inputPanel.Enabled = true;

@@ -1,0 +1,9 @@
+namespace LORVORIX.MPE.UI.Money
+{
+	public enum MoneyReport
+	{
+		NetWorth,
+		ProfitAndLoss,
+		Transactions
+	}
+}

@@ -1,0 +1,7 @@
+namespace LORVORIX.MPE.UI.Money
+{
+	public enum Range
+	{
+		Custom
+	}
+}

@@ -1,0 +1,8 @@
+namespace LORVORIX.MPE.Model
+{
+	public enum TimeManagementReport
+	{
+		Activity,
+		Income
+	}
+}

@@ -1,0 +1,8 @@
+namespace LORVORIX.MPE.Domain {
+
+	public enum Action {
+		Debit = 1,
+		Credit = 2
+	}
+
+}

@@ -1,0 +1,9 @@
+namespace LORVORIX.MPE.Domain {
+
+	public enum ProjectFiltersCategory {
+		All = 0,
+		Internal = 1,
+		External = 2
+	}
+
+}

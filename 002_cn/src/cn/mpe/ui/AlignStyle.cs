@@ -1,0 +1,10 @@
+namespace LORVORIX.MPE.UI
+{
+	public enum AlignStyle
+	{
+		Left,
+		Right,
+		Top,
+		Bottom
+	}
+}

@@ -1,0 +1,7 @@
+namespace LORVORIX.MPE.UI
+{
+	public interface MPEObserver
+	{
+		void NotifyQuit();
+	}
+}

@@ -1,0 +1,9 @@
+using LORVORIX.MPE.Domain;
+
+namespace LORVORIX.MPE.UI
+{
+	public interface ParameterObserver
+	{
+		void NotifyUpdateParameter(Param parameter);
+	}
+}

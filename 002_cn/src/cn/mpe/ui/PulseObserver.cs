@@ -1,0 +1,7 @@
+namespace LORVORIX.MPE.UI
+{
+	public interface PulseObserver
+	{
+		void NotifyPulse();
+	}
+}
