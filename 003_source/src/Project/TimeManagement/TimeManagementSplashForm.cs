@@ -100,6 +100,7 @@ namespace LORVORIX.MPE.UI.TimeManagement {
 				                                    "1.2.0","EN");
 
 				timeManagementSplashForm=new TimeManagementSplashForm();
+				FormManager.FitToScreen(timeManagementSplashForm);
 				timeManagementSplashForm.Show();
 				Application.DoEvents();
 				PulseNotifier.Pulse();
@@ -110,6 +111,7 @@ namespace LORVORIX.MPE.UI.TimeManagement {
 				PulseNotifier.Pulse();
 
 				timeManagementForm=new TimeManagementForm();
+				FormManager.FitToScreen(timeManagementForm);
 				timeManagementForm.Show();
 				timeManagementSplashForm.Dispose();
 				timeManagementSplashForm.Close();
