@@ -251,7 +251,7 @@ namespace InTheHand.AdoceNet
         {
             Row row = Current;
             string type = types[index];
-            if (value == null)
+            if (value == null || value == DBNull.Value)
             {
                 value = DBNull.Value;
             }

@@ -15,6 +15,18 @@ namespace LORVORIX.MPE.Database
 			}
 		}
 
+		// A table is new when the database does not hold it yet.
+		protected bool IsNew(string name) {
+			try {
+				using(Recordset rs = new Recordset()) {
+					rs.Open("Select * From " + name + " Where 0 = 1", this.connection, LockType.ReadOnly);
+				}
+				return false;
+			} catch {
+				return true;
+			}
+		}
+
 		public abstract bool IsNew();
 		public abstract void Create();
 		public abstract void Update();

@@ -12,7 +12,7 @@ namespace LORVORIX.MPE.Database.v1_1
 
 		public override bool IsNew()
 		{
-			return true;
+			return IsNew("Currencies");
 		}
 
 		public override void Create()

@@ -8,7 +8,7 @@ namespace LORVORIX.MPE.Database.v1_0 {
 		}
 
 		public override bool IsNew() {
-			return true;
+			return IsNew("Entries");
 		}
 
 		public override void Create() {

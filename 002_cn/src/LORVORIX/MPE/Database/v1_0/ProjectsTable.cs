@@ -8,7 +8,7 @@ namespace LORVORIX.MPE.Database.v1_0 {
 		}
 
 		public override bool IsNew() {
-			return true;
+			return IsNew("Projects");
 		}
 
 		public override void Create() {
@@ -19,7 +19,7 @@ namespace LORVORIX.MPE.Database.v1_0 {
 			query.Append("Name varchar(50), ");
 			query.Append("PlannedHours float, ");
 			query.Append("Internal bit, ");
-			query.Append("Amount float, ");
+			query.Append("Amount money, ");
 			query.Append("Closed bit, ");
 			query.Append("Description text");
 			query.Append(")");

@@ -9,7 +9,7 @@ namespace LORVORIX.MPE.Database.v1_0
 		}
 
 		public override bool IsNew() {
-			return true;
+			return IsNew("Recurrences");
 		}
 
 		public override void Create() {

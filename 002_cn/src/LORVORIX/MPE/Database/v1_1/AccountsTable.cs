@@ -8,7 +8,7 @@ namespace LORVORIX.MPE.Database.v1_1 {
 		}
 
 		public override bool IsNew() {
-			return true;
+			return IsNew("Accounts");
 		}
 
 		public override void Create() {

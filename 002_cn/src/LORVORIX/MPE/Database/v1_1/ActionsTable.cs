@@ -8,7 +8,7 @@ namespace LORVORIX.MPE.Database.v1_1 {
 		}
 
 		public override bool IsNew() {
-			return true;
+			return IsNew("Actions");
 		}
 
 		public override void Create() {

@@ -8,7 +8,7 @@ namespace LORVORIX.MPE.Database.v1_1 {
 		}
 
 		public override bool IsNew() {
-			return true;
+			return IsNew("Categories");
 		}
 
 		public override void Create() {
@@ -39,6 +39,8 @@ namespace LORVORIX.MPE.Database.v1_1 {
 		}
 
 		public override void InsertDefaultValues() {
+			// The pseudo-category of split transactions.
+			this.CurrentConnection.ExecuteNonQuery("Insert Into Categories(Id, ParentId, Name, TypeId, Path, TransferAccountId) Values (0, -1, 'Splitted', 4, 'Splitted', -1)");
 		}
 
 		public override void CopyData(Connection toConnection) {

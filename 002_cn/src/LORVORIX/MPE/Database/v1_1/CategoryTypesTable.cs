@@ -9,7 +9,7 @@ namespace LORVORIX.MPE.Database.v1_1 {
 		}
 
 		public override bool IsNew() {
-			return true;
+			return IsNew("CategoryTypes");
 		}
 
 		public override void Create() {
