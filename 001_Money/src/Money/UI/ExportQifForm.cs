@@ -44,6 +44,7 @@ namespace LORVORIX.MPE.UI.Money
 			this.mediator.RegisterSaveFileDialog(this.saveFileDialog);
 			this.mediator.RegisterPanelExportQif(this.panelExportQif);
 			this.mediator.Init();
+			this.mediator.GotFocus();
 		}
 
 		private void InitializeComponents()
