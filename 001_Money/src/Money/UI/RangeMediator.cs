@@ -44,10 +44,11 @@ namespace LORVORIX.MPE.UI.Money
 		public void Set()
 		{
 			Range range = (Range) this.comboBoxRange.SelectedIndex;
-			this.labelFrom.Visible = range == Range.Custom || range == Range.Until;
-			this.dateTimePickerFrom.Visible = this.labelFrom.Visible;
+			bool from = range == Range.Custom || range == Range.Until;
+			this.labelFrom.Visible = from;
+			this.dateTimePickerFrom.Visible = from;
 			this.labelTo.Visible = range == Range.Custom;
-			this.dateTimePickerTo.Visible = this.labelTo.Visible;
+			this.dateTimePickerTo.Visible = range == Range.Custom;
 			if (range == Range.Until)
 			{
 				this.labelFrom.Text = "Date:";
