@@ -18,7 +18,7 @@ namespace LORVORIX.MPE.UI.Money
 		private DateTimePicker dateTimePickerTo;
 		private Label labelFile;
 		private TextBox textBoxFile;
-		private Button buttonBrowse;
+		private MenuItem menuItemBrowse;
 		private SaveFileDialog saveFileDialog;
 		private Panel panelExportQif;
 
@@ -40,7 +40,6 @@ namespace LORVORIX.MPE.UI.Money
 			this.mediator.RegisterDateTimePickerTo(this.dateTimePickerTo);
 			this.mediator.RegisterLabelFile(this.labelFile);
 			this.mediator.RegisterTextBoxFile(this.textBoxFile);
-			this.mediator.RegisterButtonBrowse(this.buttonBrowse);
 			this.mediator.RegisterSaveFileDialog(this.saveFileDialog);
 			this.mediator.RegisterPanelExportQif(this.panelExportQif);
 			this.mediator.Init();
@@ -60,7 +59,7 @@ namespace LORVORIX.MPE.UI.Money
 			this.dateTimePickerTo = new DateTimePicker();
 			this.labelFile = new Label();
 			this.textBoxFile = new TextBox();
-			this.buttonBrowse = new Button();
+			this.menuItemBrowse = new MenuItem();
 			this.saveFileDialog = new SaveFileDialog();
 			this.panelExportQif = new Panel();
 
@@ -70,8 +69,9 @@ namespace LORVORIX.MPE.UI.Money
 			this.labelTo.Text = "To:";
 			this.dateTimePickerTo.Format = DateTimePickerFormat.Short;
 			this.labelFile.Text = "File:";
-			this.buttonBrowse.Text = "...";
-			this.buttonBrowse.Click += new EventHandler(this.buttonBrowse_Click);
+			this.mainMenu.MenuItems.Add(this.menuItemBrowse);
+			this.menuItemBrowse.Text = "Browse...";
+			this.menuItemBrowse.Click += new EventHandler(this.menuItemBrowse_Click);
 			this.cancelButton.Click += new EventHandler(this.buttonCancel_Click);
 			this.inputPanel.EnabledChanged += new EventHandler(this.ExportQifForm_GotFocus);
 
@@ -84,7 +84,6 @@ namespace LORVORIX.MPE.UI.Money
 			this.dateTimePickerTo.Parent = this.panelExportQif;
 			this.labelFile.Parent = this.panelExportQif;
 			this.textBoxFile.Parent = this.panelExportQif;
-			this.buttonBrowse.Parent = this.panelExportQif;
 			this.panelExportQif.Parent = this;
 
 			this.Menu = this.mainMenu;
@@ -105,7 +104,6 @@ namespace LORVORIX.MPE.UI.Money
 			this.dateTimePickerTo.Dispose();
 			this.labelFile.Dispose();
 			this.textBoxFile.Dispose();
-			this.buttonBrowse.Dispose();
 			this.panelExportQif.Dispose();
 			this.inputPanel.Dispose();
 			base.Dispose(disposing);
@@ -137,7 +135,7 @@ namespace LORVORIX.MPE.UI.Money
 			}
 		}
 
-		private void buttonBrowse_Click(object sender, EventArgs e)
+		private void menuItemBrowse_Click(object sender, EventArgs e)
 		{
 			try
 			{

@@ -22,7 +22,6 @@ namespace LORVORIX.MPE.UI.Money
 		private DateTimePicker dateTimePickerTo;
 		private Label labelFile;
 		private TextBox textBoxFile;
-		private Button buttonBrowse;
 		private SaveFileDialog saveFileDialog;
 		private Panel panelExportQif;
 		private ArrayList accountIds = new ArrayList();
@@ -115,8 +114,7 @@ namespace LORVORIX.MPE.UI.Money
 				this.labelTo.Bounds = new Rectangle(4, 48, 70, 16);
 				this.dateTimePickerTo.Bounds = new Rectangle(74, 46, 84, 20);
 				this.labelFile.Bounds = new Rectangle(4, 70, 70, 16);
-				this.textBoxFile.Bounds = new Rectangle(74, 68, screen.Bounds.Width - 102, 20);
-				this.buttonBrowse.Bounds = new Rectangle(screen.Bounds.Width - 24, 68, 21, 20);
+				this.textBoxFile.Bounds = new Rectangle(74, 68, screen.Bounds.Width - 78, 20);
 				this.cancelButton.Bounds = new Rectangle(screen.Bounds.Width - 24, 0, 21, 21);
 				this.currentScreen = screen;
 			}
@@ -186,11 +184,6 @@ namespace LORVORIX.MPE.UI.Money
 		public void RegisterTextBoxFile(TextBox textBoxFile)
 		{
 			this.textBoxFile = textBoxFile;
-		}
-
-		public void RegisterButtonBrowse(Button buttonBrowse)
-		{
-			this.buttonBrowse = buttonBrowse;
 		}
 
 		public void RegisterSaveFileDialog(SaveFileDialog saveFileDialog)

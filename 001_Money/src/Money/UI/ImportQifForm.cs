@@ -14,7 +14,7 @@ namespace LORVORIX.MPE.UI.Money
 		private ComboBox comboBoxProfile;
 		private Label labelFile;
 		private TextBox textBoxFile;
-		private Button buttonBrowse;
+		private MenuItem menuItemBrowse;
 		private OpenFileDialog openFileDialog;
 		private Panel panelImportQif;
 
@@ -32,7 +32,6 @@ namespace LORVORIX.MPE.UI.Money
 			this.mediator.RegisterComboBoxProfile(this.comboBoxProfile);
 			this.mediator.RegisterLabelFile(this.labelFile);
 			this.mediator.RegisterTextBoxFile(this.textBoxFile);
-			this.mediator.RegisterButtonBrowse(this.buttonBrowse);
 			this.mediator.RegisterOpenFileDialog(this.openFileDialog);
 			this.mediator.RegisterPanelImportQif(this.panelImportQif);
 			this.mediator.Init();
@@ -48,14 +47,15 @@ namespace LORVORIX.MPE.UI.Money
 			this.comboBoxProfile = new ComboBox();
 			this.labelFile = new Label();
 			this.textBoxFile = new TextBox();
-			this.buttonBrowse = new Button();
+			this.menuItemBrowse = new MenuItem();
 			this.openFileDialog = new OpenFileDialog();
 			this.panelImportQif = new Panel();
 
 			this.labelProfile.Text = "Profile:";
 			this.labelFile.Text = "File:";
-			this.buttonBrowse.Text = "...";
-			this.buttonBrowse.Click += new EventHandler(this.buttonBrowse_Click);
+			this.mainMenu.MenuItems.Add(this.menuItemBrowse);
+			this.menuItemBrowse.Text = "Browse...";
+			this.menuItemBrowse.Click += new EventHandler(this.menuItemBrowse_Click);
 			this.cancelButton.Click += new EventHandler(this.buttonCancel_Click);
 			this.inputPanel.EnabledChanged += new EventHandler(this.ImportQifForm_GotFocus);
 
@@ -64,7 +64,6 @@ namespace LORVORIX.MPE.UI.Money
 			this.comboBoxProfile.Parent = this.panelImportQif;
 			this.labelFile.Parent = this.panelImportQif;
 			this.textBoxFile.Parent = this.panelImportQif;
-			this.buttonBrowse.Parent = this.panelImportQif;
 			this.panelImportQif.Parent = this;
 
 			this.Menu = this.mainMenu;
@@ -81,7 +80,6 @@ namespace LORVORIX.MPE.UI.Money
 			this.comboBoxProfile.Dispose();
 			this.labelFile.Dispose();
 			this.textBoxFile.Dispose();
-			this.buttonBrowse.Dispose();
 			this.panelImportQif.Dispose();
 			this.inputPanel.Dispose();
 			base.Dispose(disposing);
@@ -113,7 +111,7 @@ namespace LORVORIX.MPE.UI.Money
 			}
 		}
 
-		private void buttonBrowse_Click(object sender, EventArgs e)
+		private void menuItemBrowse_Click(object sender, EventArgs e)
 		{
 			try
 			{

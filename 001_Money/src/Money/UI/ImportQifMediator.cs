@@ -19,7 +19,6 @@ namespace LORVORIX.MPE.UI.Money
 		private ComboBox comboBoxProfile;
 		private Label labelFile;
 		private TextBox textBoxFile;
-		private Button buttonBrowse;
 		private OpenFileDialog openFileDialog;
 		private Panel panelImportQif;
 		private ArrayList profileIds = new ArrayList();
@@ -106,8 +105,7 @@ namespace LORVORIX.MPE.UI.Money
 				this.labelProfile.Bounds = new Rectangle(4, 4, 70, 16);
 				this.comboBoxProfile.Bounds = new Rectangle(74, 2, screen.Bounds.Width - 102, 21);
 				this.labelFile.Bounds = new Rectangle(4, 26, 70, 16);
-				this.textBoxFile.Bounds = new Rectangle(74, 24, screen.Bounds.Width - 102, 20);
-				this.buttonBrowse.Bounds = new Rectangle(screen.Bounds.Width - 24, 24, 21, 20);
+				this.textBoxFile.Bounds = new Rectangle(74, 24, screen.Bounds.Width - 78, 20);
 				this.cancelButton.Bounds = new Rectangle(screen.Bounds.Width - 24, 0, 21, 21);
 				this.currentScreen = screen;
 			}
@@ -157,11 +155,6 @@ namespace LORVORIX.MPE.UI.Money
 		public void RegisterTextBoxFile(TextBox textBoxFile)
 		{
 			this.textBoxFile = textBoxFile;
-		}
-
-		public void RegisterButtonBrowse(Button buttonBrowse)
-		{
-			this.buttonBrowse = buttonBrowse;
 		}
 
 		public void RegisterOpenFileDialog(OpenFileDialog openFileDialog)
