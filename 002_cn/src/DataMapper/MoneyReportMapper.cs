@@ -59,15 +59,16 @@ namespace LORVORIX.MPE.DataMapper
 					{
 						dr[i] = rs.Fields[i].Value;
 					}
-					dr["Amount"] = 0.0;
+					double amount = 0;
 					if (amounts.ContainsKey(dr["Id"]))
 					{
-						dr["Amount"] = (double)amounts[dr["Id"]];
-						if ((CategoryType)dr["TypeId"] == CategoryType.Expense)
-						{
-							dr["Amount"] = -(double)amounts[dr["Id"]];
-						}
+						amount = (double)amounts[dr["Id"]];
 					}
+					if ((CategoryType)dr["TypeId"] == CategoryType.Expense)
+					{
+						amount = -amount;
+					}
+					dr["Amount"] = amount;
 					dt.Rows.Add(dr);
 					parentIds[dr["Id"]] = dr["ParentId"];
 					rs.MoveNext();
