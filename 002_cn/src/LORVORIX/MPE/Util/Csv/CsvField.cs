@@ -1,6 +1,17 @@
-using System;
-namespace LORVORIX.MPE.Util.Csv {
-	public class CsvField {
-		public string Value { get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } }
+namespace LORVORIX.MPE.Util.Csv
+{
+	public class CsvField
+	{
+		private string value;
+
+		public CsvField()
+		{
+		}
+
+		public string Value
+		{
+			get { return value; }
+			set { this.value = value; }
+		}
 	}
 }

@@ -1,7 +1,21 @@
-using System;
-namespace LORVORIX.MPE.Util.Csv {
-	public class CsvFieldList {
-		public void Add(CsvField field) { throw new NotImplementedException(); }
-		public CsvField this[int index] { get { throw new NotImplementedException(); } }
+using System.Collections;
+
+namespace LORVORIX.MPE.Util.Csv
+{
+	public class CsvFieldList : CollectionBase
+	{
+		public CsvFieldList()
+		{
+		}
+
+		public int Add(CsvField field)
+		{
+			return InnerList.Add(field);
+		}
+
+		public CsvField this[int index]
+		{
+			get { return (CsvField) InnerList[index]; }
+		}
 	}
 }

@@ -1,8 +1,31 @@
-using System;
-namespace LORVORIX.MPE.Util.Qif {
-	public class QifAccount {
-		public string Name { set { throw new NotImplementedException(); } }
-		public double OpeningBalance { set { throw new NotImplementedException(); } }
-		public string Type { set { throw new NotImplementedException(); } }
+namespace LORVORIX.MPE.Util.Qif
+{
+	public class QifAccount
+	{
+		private string name;
+		private double openingBalance;
+		private string type;
+
+		public QifAccount()
+		{
+		}
+
+		public string Name
+		{
+			get { return name; }
+			set { name = value; }
+		}
+
+		public double OpeningBalance
+		{
+			get { return openingBalance; }
+			set { openingBalance = value; }
+		}
+
+		public string Type
+		{
+			get { return type; }
+			set { type = value; }
+		}
 	}
 }

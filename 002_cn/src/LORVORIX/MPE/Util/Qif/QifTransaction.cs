@@ -1,11 +1,54 @@
 using System;
-namespace LORVORIX.MPE.Util.Qif {
-	public class QifTransaction {
-		public DateTime Date { get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } }
-		public string Description { get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } }
-		public string CategoryName { get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } }
-		public double Amount { get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } }
-		public bool Reconciled { get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } }
-		public string Reference { get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } }
+
+namespace LORVORIX.MPE.Util.Qif
+{
+	public class QifTransaction
+	{
+		private DateTime date;
+		private string description;
+		private string categoryName;
+		private double amount;
+		private bool reconciled;
+		private string reference;
+
+		public QifTransaction()
+		{
+		}
+
+		public DateTime Date
+		{
+			get { return date; }
+			set { date = value; }
+		}
+
+		public string Description
+		{
+			get { return description; }
+			set { description = value; }
+		}
+
+		public string CategoryName
+		{
+			get { return categoryName; }
+			set { categoryName = value; }
+		}
+
+		public double Amount
+		{
+			get { return amount; }
+			set { amount = value; }
+		}
+
+		public bool Reconciled
+		{
+			get { return reconciled; }
+			set { reconciled = value; }
+		}
+
+		public string Reference
+		{
+			get { return reference; }
+			set { reference = value; }
+		}
 	}
 }
