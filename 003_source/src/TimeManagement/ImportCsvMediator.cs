@@ -55,6 +55,7 @@ namespace LORVORIX.MPE.UI.TimeManagement.Cynovex
 				}
 			}
 			treeViewFolders.SelectedNode = node;
+			SetCurrentFolder();
 		}
 
 		public void SetCurrentFolder()
