@@ -73,6 +73,11 @@ namespace LORVORIX.MPE.UI.TimeManagement
 			labelTask.Text = "Task:";
 			checkBoxRecordingEntries.Text = "Include recording entries";
 			//
+			// comboBoxes
+			//
+			comboBoxProject.DropDownStyle = ComboBoxStyle.DropDownList;
+			comboBoxTask.DropDownStyle = ComboBoxStyle.DropDownList;
+			//
 			// dateTimePickers
 			//
 			dateTimePickerFromDate.Format = DateTimePickerFormat.Short;

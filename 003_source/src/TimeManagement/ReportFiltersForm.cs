@@ -73,10 +73,13 @@ namespace LORVORIX.MPE.UI.TimeManagement
 			labelProject.Text = "Project:";
 			labelTask.Text = "Task:";
 			//
-			// comboBoxReport
+			// comboBoxes
 			//
 			comboBoxReport.Items.Add("Activity");
 			comboBoxReport.Items.Add("Income");
+			comboBoxReport.DropDownStyle = ComboBoxStyle.DropDownList;
+			comboBoxProject.DropDownStyle = ComboBoxStyle.DropDownList;
+			comboBoxTask.DropDownStyle = ComboBoxStyle.DropDownList;
 			//
 			// dateTimePickers
 			//
