@@ -43,7 +43,6 @@ namespace LORVORIX.MPE.UI.Money
 			this.mediator.RegisterSaveFileDialog(this.saveFileDialog);
 			this.mediator.RegisterPanelExportQif(this.panelExportQif);
 			this.mediator.Init();
-			this.mediator.GotFocus();
 		}
 
 		private void InitializeComponents()

@@ -35,7 +35,6 @@ namespace LORVORIX.MPE.UI.Money
 			this.mediator.RegisterOpenFileDialog(this.openFileDialog);
 			this.mediator.RegisterPanelImportQif(this.panelImportQif);
 			this.mediator.Init();
-			this.mediator.GotFocus();
 		}
 
 		private void InitializeComponents()

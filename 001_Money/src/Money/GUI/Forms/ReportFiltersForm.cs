@@ -68,7 +68,6 @@ namespace LORVORIX.MPE.UI.Money {
             this.mediator.RegisterLabelTransactionsState(this.labelTransactionsState);
             this.mediator.RegisterComboBoxTransactionsState(this.comboBoxTransactionsState);
             this.mediator.Init(report);
-            this.mediator.GotFocus();
 		}
 		#endregion
         #region InitializeComponents
