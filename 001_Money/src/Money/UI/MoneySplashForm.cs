@@ -68,6 +68,7 @@ namespace LORVORIX.MPE.UI.Money {
 				                                    "1.2.0","EN");
 
 				moneySplashForm=new MoneySplashForm();
+				FormManager.FitToScreen(moneySplashForm);
 				moneySplashForm.Show();
 				Application.DoEvents();
 				PulseNotifier.Pulse();
@@ -78,6 +79,7 @@ namespace LORVORIX.MPE.UI.Money {
 				PulseNotifier.Pulse();
 
 				moneyForm=new MoneyForm(moneySplashForm);
+				FormManager.FitToScreen(moneyForm);
 				moneyForm.Show();
 				moneySplashForm.Dispose();
 				moneySplashForm.Close();

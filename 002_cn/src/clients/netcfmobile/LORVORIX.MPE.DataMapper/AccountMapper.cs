@@ -206,6 +206,7 @@ namespace LORVORIX.MPE.DataMapper
 			//--
 			
 			Category category = new Category();
+			category.ParentId = -1;
 			category.Name = account.Name;
 			category.Type = CategoryType.Transfer;
 			category.TransferAccountId = account.Id;
