@@ -1,3 +1,5 @@
+using System;
+using System.Reflection;
 using System.Windows.Forms;
 
 using LORVORIX.MPE.Util;
@@ -24,6 +26,16 @@ namespace LORVORIX.MPE.UI
 			form.FormBorderStyle = FormBorderStyle.None;
 			form.StartPosition = FormStartPosition.Manual;
 			form.Bounds = Screen.Current.Bounds;
+			form.Shown += new EventHandler(RaiseActivatedAndGotFocus);
+		}
+
+		// A form that comes up on the device gets Activated and GotFocus, where the forms lay out their controls;
+		// Mono raises neither without a window manager, nor GotFocus on a form when one of its controls takes the focus.
+		private static void RaiseActivatedAndGotFocus(object sender, EventArgs e)
+		{
+			BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
+			typeof(Form).GetMethod("OnActivated", flags).Invoke(sender, new object[] { e });
+			typeof(Control).GetMethod("OnGotFocus", flags).Invoke(sender, new object[] { e });
 		}
 	}
 }
