@@ -134,7 +134,9 @@ namespace LORVORIX.MPE.UI.TimeManagement
 		private void InitMenu()
 		{
 			this.Menu = mainMenu;
-			toolBar.Parent = this;
+			toolBar.Parent = panelNavigation;
+			toolBar.Dock = DockStyle.None;
+			toolBar.Bounds = new Rectangle(90, 0, 50, 22);
 			toolBar.ImageList = imageList;
 			toolBarButtonDailyView.ImageIndex = 1;
 			toolBarButtonWeeklyView.ImageIndex = 2;
@@ -802,6 +804,7 @@ namespace LORVORIX.MPE.UI.TimeManagement
 			this.tabControlDailyView.Controls.Add(this.tabPageDay6);
 			this.tabControlDailyView.Controls.Add(this.tabPageDay7);
 			this.tabControlDailyView.Parent = this.panelDailyView;
+			this.tabControlDailyView.Alignment = System.Windows.Forms.TabAlignment.Bottom;
 			this.tabControlDailyView.SelectedIndex = 0;
 			this.tabControlDailyView.SelectedIndexChanged += new System.EventHandler(this.tabControlDailyView_SelectedIndexChanged);
 			// 
@@ -891,6 +894,7 @@ namespace LORVORIX.MPE.UI.TimeManagement
 			// TimeManagementForm
 			// 
 			this.GotFocus += new System.EventHandler(this.TimeManagementForm_GotFocus);
+			this.Load += new System.EventHandler(this.TimeManagementForm_GotFocus);
 			this.Closed += new System.EventHandler(this.TimeManagementForm_Closed);
 			this.Activated += new System.EventHandler(this.TimeManagementForm_Activated);
 

@@ -349,7 +349,6 @@ namespace LORVORIX.MPE.UI.TimeManagement
 				if (cell.ColumnNumber == 2) { // We use the Price column for editing. Other columns are protected.
 					editedTaskLine = cell.RowNumber;
 					SetTextBoxTaskPriceLocation();
-					numericTextBoxTaskPrice.Focus();
 					priceString = dataGridTasks[cell.RowNumber, cell.ColumnNumber].ToString();
 					if (priceString.Trim().Length == 0) {
 						this.numericTextBoxTaskPrice.DoubleValue = 0.0;
@@ -357,6 +356,7 @@ namespace LORVORIX.MPE.UI.TimeManagement
 						this.numericTextBoxTaskPrice.DoubleValue = Double.Parse(priceString);
 					}
 					numericTextBoxTaskPrice.Visible = true;
+					numericTextBoxTaskPrice.Focus();
 					numericTextBoxTaskPrice.SelectAll(); // In the hope that the OnScreen keyboard is on.
 					editingTask = true;
 				}
@@ -442,8 +442,8 @@ namespace LORVORIX.MPE.UI.TimeManagement
 		{
 			this.vScrollBarEnabled = true;
 			this.hScrollBarEnabled = true;
-			vScrollBarTasks = (VScrollBar) dataGridTasks.GetType().GetField("m_sbVert", BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.GetField).GetValue(dataGridTasks);
-			hScrollBarTasks = (HScrollBar) dataGridTasks.GetType().GetField("m_sbHorz", BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.GetField).GetValue(dataGridTasks);
+			vScrollBarTasks = (VScrollBar) dataGridTasks.GetType().GetField("vert_scrollbar", BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.GetField).GetValue(dataGridTasks);
+			hScrollBarTasks = (HScrollBar) dataGridTasks.GetType().GetField("horiz_scrollbar", BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.GetField).GetValue(dataGridTasks);
 
 			if (!inputPanel.Enabled) {
 				if (!(currentScreen.Size == ScreenSize.Small &&
@@ -517,8 +517,8 @@ namespace LORVORIX.MPE.UI.TimeManagement
 		private void EnsureRowVisible(DataGrid dataGrid, int row)
 		{
 			// Now check to see if we're scrolled out.
-			int m_irowVisibleFirst = (int) dataGrid.GetType().GetField("m_irowVisibleFirst", BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.GetField).GetValue(dataGridTasks);
-			int m_irowVisibleLast = (int) dataGrid.GetType().GetField("m_irowVisibleLast", BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.GetField).GetValue(dataGridTasks);
+			int m_irowVisibleFirst = (int) dataGrid.GetType().GetField("first_visible_row", BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.GetField).GetValue(dataGridTasks);
+			int m_irowVisibleLast = m_irowVisibleFirst - 1 + (int) dataGrid.GetType().GetField("visible_row_count", BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.GetField).GetValue(dataGridTasks);
 			if (row < m_irowVisibleFirst || row > m_irowVisibleLast) {
 				vScrollBarTasks.Value = row;
 			}

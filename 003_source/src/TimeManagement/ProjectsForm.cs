@@ -181,7 +181,7 @@ namespace LORVORIX.MPE.UI.TimeManagement
 			dropDownMenuCategory.MaxLength = 80;
 			dropDownMenuCategory.SelectedIndexChanged += new System.EventHandler(this.dropDownMenuCategory_SelectedIndexChanged);
 
-			dropDownMenuState.Align = AlignStyle.Bottom;
+			dropDownMenuState.Align = AlignStyle.Right;
 			dropDownMenuState.Label = "State";
 			dropDownMenuState.MaxLength = 70;
 			dropDownMenuState.SelectedIndexChanged += new System.EventHandler(this.dropDownMenuState_SelectedIndexChanged);
@@ -196,6 +196,7 @@ namespace LORVORIX.MPE.UI.TimeManagement
 			this.Menu = mainMenu;
 			this.Text = "";
 			this.GotFocus += new System.EventHandler(this.ProjectsForm_GotFocus);
+			this.Load += new System.EventHandler(this.ProjectsForm_GotFocus);
 			this.Closed += new System.EventHandler(this.ProjectsForm_Closed);
 			this.Activated += new System.EventHandler(this.ProjectsForm_Activated);
 		}

@@ -329,7 +329,7 @@ namespace LORVORIX.MPE.UI.TimeManagement
             checkBoxInternal.Checked = true;
             checkBoxInternal.CheckState = CheckState.Checked;
             checkBoxInternal.Text = "Internal";
-            checkBoxInternal.CheckStateChanged += new EventHandler(checkBoxInternal_CheckStateChanged);
+            checkBoxInternal.CheckedChanged += new EventHandler(checkBoxInternal_CheckStateChanged);
             //
             // numericTextBoxPHMinutes
             //
@@ -384,6 +384,7 @@ namespace LORVORIX.MPE.UI.TimeManagement
             //
             dataGridTasks.Parent = tabPageTasks;
             dataGridTasks.TableStyles.Add(dataGridTableStyleTasks);
+            dataGridTasks.ReadOnly = true;
             dataGridTasks.Click += new EventHandler(dataGridTasks_Click);
             //
             // tabPageTasks
@@ -458,6 +459,7 @@ namespace LORVORIX.MPE.UI.TimeManagement
             //
             Menu = mainMenu;
             GotFocus += new EventHandler(ProjectForm_GotFocus);
+            Load += new EventHandler(ProjectForm_GotFocus);
             Closed += new EventHandler(ProjectForm_Closed);
             Closing += new System.ComponentModel.CancelEventHandler(ProjectForm_Closing);
             Activated += new EventHandler(ProjectForm_Activated);

@@ -11,6 +11,7 @@ namespace LORVORIX.MPE.UI
 			parentForm.Text = "";
             form.Text = ApplicationSingleton.ApplicationName;
 			FitToScreen(form);
+			AddOk(form);
 			
 			form.ShowDialog();
 			form.Dispose();
@@ -24,6 +25,24 @@ namespace LORVORIX.MPE.UI
 			form.FormBorderStyle = FormBorderStyle.None;
 			form.StartPosition = FormStartPosition.Manual;
 			form.Bounds = Screen.Current.Bounds;
+		}
+
+		// The "ok" of a Pocket PC title bar closes the form, which saves it: without a frame it ends the menu bar.
+		private static void AddOk(Form form)
+		{
+			if (form.Menu == null)
+			{
+				form.Menu = new MainMenu();
+			}
+			MenuItem menuItemOk = new MenuItem();
+			menuItemOk.Text = "ok";
+			menuItemOk.Click += new System.EventHandler(menuItemOk_Click);
+			form.Menu.MenuItems.Add(menuItemOk);
+		}
+
+		private static void menuItemOk_Click(object sender, System.EventArgs e)
+		{
+			((MenuItem)sender).GetMainMenu().GetForm().Close();
 		}
 	}
 }
