@@ -122,9 +122,11 @@ namespace LORVORIX.MPE.UI.TimeManagement
 			panelRegistration = new Panel();
 
 			buttonSubmit.Text = "Submit";
+			buttonSubmit.Font = new Font("Microsoft Sans Serif", 7F, FontStyle.Regular);
 			buttonSubmit.Click += new System.EventHandler(this.buttonSubmit_Click);
 
 			buttonCancel.Text = "Cancel";
+			buttonCancel.Font = new Font("Microsoft Sans Serif", 7F, FontStyle.Regular);
 			buttonCancel.Click += new System.EventHandler(this.buttonCancel_Click);
 
 			inputPanel.EnabledChanged += new System.EventHandler(this.inputPanel_EnabledChanged);

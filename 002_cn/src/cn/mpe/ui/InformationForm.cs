@@ -75,8 +75,8 @@ namespace LORVORIX.MPE.UI
 
 				this.labelApplication.Bounds = new Rectangle(4, 4, (screen.Bounds.Width - 8), 20);
 				this.labelVersion.Bounds = new Rectangle(4, 28, (screen.Bounds.Width - 8), 20);
-				this.labelLimits.Bounds = new Rectangle(4, 56, (screen.Bounds.Width - 8), 50);
-				this.labelDatabase.Bounds = new Rectangle(4, 110, (screen.Bounds.Width - 8), 36);
+				this.labelLimits.Bounds = new Rectangle(4, 56, (screen.Bounds.Width - 8), 60);
+				this.labelDatabase.Bounds = new Rectangle(4, 120, (screen.Bounds.Width - 8), 36);
 
 				this.ClientSize = new Size(screen.Bounds.Width, screen.Bounds.Height);
 			}
