@@ -386,6 +386,7 @@ namespace LORVORIX.MPE.UI.TimeManagement
             dataGridTasks.TableStyles.Add(dataGridTableStyleTasks);
             dataGridTasks.ReadOnly = true;
             dataGridTasks.Click += new EventHandler(dataGridTasks_Click);
+            dataGridTextBoxColumnProjectPrice.TextBox.Click += new EventHandler(dataGridTasks_Click);
             //
             // tabPageTasks
             //
