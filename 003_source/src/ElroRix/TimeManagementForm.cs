@@ -894,7 +894,6 @@ namespace LORVORIX.MPE.UI.TimeManagement
 			// TimeManagementForm
 			// 
 			this.GotFocus += new System.EventHandler(this.TimeManagementForm_GotFocus);
-			this.Load += new System.EventHandler(this.TimeManagementForm_GotFocus);
 			this.Closed += new System.EventHandler(this.TimeManagementForm_Closed);
 			this.Activated += new System.EventHandler(this.TimeManagementForm_Activated);
 

@@ -79,7 +79,6 @@ namespace LORVORIX.MPE.UI.TimeManagement
 			this.Text = "";
 			this.Closed += new EventHandler(AboutForm_Closed);
 			this.Activated += new EventHandler(AboutForm_Activated);
-			this.Load += new EventHandler(AboutForm_Activated);
 		}
 
 		private void AboutForm_Activated(object sender, EventArgs e)

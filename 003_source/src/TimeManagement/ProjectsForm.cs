@@ -196,7 +196,6 @@ namespace LORVORIX.MPE.UI.TimeManagement
 			this.Menu = mainMenu;
 			this.Text = "";
 			this.GotFocus += new System.EventHandler(this.ProjectsForm_GotFocus);
-			this.Load += new System.EventHandler(this.ProjectsForm_GotFocus);
 			this.Closed += new System.EventHandler(this.ProjectsForm_Closed);
 			this.Activated += new System.EventHandler(this.ProjectsForm_Activated);
 		}

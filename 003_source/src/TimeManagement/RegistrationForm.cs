@@ -162,7 +162,6 @@ namespace LORVORIX.MPE.UI.TimeManagement
 			this.Menu = mainMenu;
 			this.Text = "";
 			this.GotFocus += new System.EventHandler(this.RegistrationForm_GotFocus);
-			this.Load += new System.EventHandler(this.RegistrationForm_GotFocus);
 			this.Closed += new System.EventHandler(this.RegistrationForm_Closed);
 			this.Activated += new System.EventHandler(this.RegistrationForm_Activated);
 		}

@@ -643,7 +643,6 @@ namespace LORVORIX.MPE.UI.TimeManagement
             // 
             this.Closing += new System.ComponentModel.CancelEventHandler(this.EntryForm_Closing);
             this.GotFocus += new System.EventHandler(this.EntryForm_GotFocus);
-            this.Load += new System.EventHandler(this.EntryForm_GotFocus);
             this.Closed += new System.EventHandler(this.EntryForm_Closed);
             this.Activated += new System.EventHandler(this.EntryForm_Activated);
         }

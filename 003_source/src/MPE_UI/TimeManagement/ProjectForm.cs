@@ -460,7 +460,6 @@ namespace LORVORIX.MPE.UI.TimeManagement
             //
             Menu = mainMenu;
             GotFocus += new EventHandler(ProjectForm_GotFocus);
-            Load += new EventHandler(ProjectForm_GotFocus);
             Closed += new EventHandler(ProjectForm_Closed);
             Closing += new System.ComponentModel.CancelEventHandler(ProjectForm_Closing);
             Activated += new EventHandler(ProjectForm_Activated);

@@ -170,7 +170,6 @@ namespace LORVORIX.MPE.UI.TimeManagement {
 			this.Text="Time Management";
 
 			this.Activated+=new EventHandler(TimeManagementSplashForm_Activated);
-			this.Load+=new EventHandler(TimeManagementSplashForm_Activated);
 		}
 
 		private void TimeManagementSplashForm_Activated(object sender,EventArgs e) {

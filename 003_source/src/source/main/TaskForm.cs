@@ -126,7 +126,6 @@ namespace LORVORIX.MPE.UI.TimeManagement
 			this.Menu = this.mainMenu;
 			this.Text = "";
 			this.GotFocus += new EventHandler(TaskForm_GotFocus);
-			this.Load += new EventHandler(TaskForm_GotFocus);
 			this.Closed += new EventHandler(TaskForm_Closed);
 			this.Closing += new CancelEventHandler(TaskForm_Closing);
 			this.Activated += new EventHandler(TaskForm_Activated);

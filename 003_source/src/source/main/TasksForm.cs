@@ -159,7 +159,6 @@ namespace LORVORIX.MPE.UI.TimeManagement
 			this.Menu = this.mainMenu;
 			this.Text = "";
 			this.GotFocus += new EventHandler(TasksForm_GotFocus);
-			this.Load += new EventHandler(TasksForm_GotFocus);
 			this.Closed += new System.EventHandler(this.TasksForm_Closed);
 			this.Activated += new EventHandler(TasksForm_Activated);
 		}

@@ -62,7 +62,6 @@ namespace LORVORIX.MPE.UI
 			this.Text = "";
 			this.Closed += new EventHandler(InformationForm_Closed);
 			this.Activated += new EventHandler(InformationForm_Activated);
-			this.Load += new EventHandler(InformationForm_Activated);
 		}
 
 		private void InformationForm_Activated(object sender, EventArgs e)
