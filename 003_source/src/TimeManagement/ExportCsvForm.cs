@@ -75,8 +75,6 @@ namespace LORVORIX.MPE.UI.TimeManagement
 			//
 			// comboBoxes
 			//
-			comboBoxProject.DropDownStyle = ComboBoxStyle.DropDownList;
-			comboBoxTask.DropDownStyle = ComboBoxStyle.DropDownList;
 			//
 			// dateTimePickers
 			//

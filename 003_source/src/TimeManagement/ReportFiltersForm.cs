@@ -77,9 +77,6 @@ namespace LORVORIX.MPE.UI.TimeManagement
 			//
 			comboBoxReport.Items.Add("Activity");
 			comboBoxReport.Items.Add("Income");
-			comboBoxReport.DropDownStyle = ComboBoxStyle.DropDownList;
-			comboBoxProject.DropDownStyle = ComboBoxStyle.DropDownList;
-			comboBoxTask.DropDownStyle = ComboBoxStyle.DropDownList;
 			//
 			// dateTimePickers
 			//

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Reflection;
 
 namespace LORVORIX.MPE.UI
@@ -26,9 +27,17 @@ namespace LORVORIX.MPE.UI
 		{
 		}
 
+		// A custom format that the form does not give shows the culture's short date.
 		public new DateTimePickerFormat Format
 		{
-			set { base.Format = (System.Windows.Forms.DateTimePickerFormat) value; }
+			set
+			{
+				base.Format = (System.Windows.Forms.DateTimePickerFormat) value;
+				if (value == DateTimePickerFormat.Custom && CustomFormat == null)
+				{
+					CustomFormat = CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern;
+				}
+			}
 		}
 
 		public DateTimePickerMode Mode

@@ -28,6 +28,20 @@ namespace LORVORIX.MPE.UI
 			form.StartPosition = FormStartPosition.Manual;
 			form.Bounds = Screen.Current.Bounds;
 			form.Shown += new EventHandler(RaiseActivatedAndGotFocus);
+			SetDropDownLists(form);
+		}
+
+		// A combo box of the Compact Framework is a list to pick from: nothing can be typed into it.
+		private static void SetDropDownLists(Control control)
+		{
+			foreach (Control child in control.Controls)
+			{
+				if (child is ComboBox)
+				{
+					((ComboBox) child).DropDownStyle = ComboBoxStyle.DropDownList;
+				}
+				SetDropDownLists(child);
+			}
 		}
 
 		// A form that comes up on the device gets Activated and GotFocus, where the forms lay out their controls;
