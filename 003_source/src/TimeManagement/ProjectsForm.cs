@@ -181,7 +181,7 @@ namespace LORVORIX.MPE.UI.TimeManagement
 			dropDownMenuCategory.MaxLength = 80;
 			dropDownMenuCategory.SelectedIndexChanged += new System.EventHandler(this.dropDownMenuCategory_SelectedIndexChanged);
 
-			dropDownMenuState.Align = AlignStyle.Bottom;
+			dropDownMenuState.Align = AlignStyle.Right;
 			dropDownMenuState.Label = "State";
 			dropDownMenuState.MaxLength = 70;
 			dropDownMenuState.SelectedIndexChanged += new System.EventHandler(this.dropDownMenuState_SelectedIndexChanged);

@@ -329,7 +329,7 @@ namespace LORVORIX.MPE.UI.TimeManagement
             checkBoxInternal.Checked = true;
             checkBoxInternal.CheckState = CheckState.Checked;
             checkBoxInternal.Text = "Internal";
-            checkBoxInternal.CheckStateChanged += new EventHandler(checkBoxInternal_CheckStateChanged);
+            checkBoxInternal.CheckedChanged += new EventHandler(checkBoxInternal_CheckStateChanged);
             //
             // numericTextBoxPHMinutes
             //
@@ -384,7 +384,9 @@ namespace LORVORIX.MPE.UI.TimeManagement
             //
             dataGridTasks.Parent = tabPageTasks;
             dataGridTasks.TableStyles.Add(dataGridTableStyleTasks);
+            dataGridTasks.ReadOnly = true;
             dataGridTasks.Click += new EventHandler(dataGridTasks_Click);
+            dataGridTextBoxColumnProjectPrice.TextBox.Click += new EventHandler(dataGridTasks_Click);
             //
             // tabPageTasks
             //

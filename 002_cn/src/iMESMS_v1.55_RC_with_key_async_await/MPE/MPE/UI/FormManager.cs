@@ -13,6 +13,7 @@ namespace LORVORIX.MPE.UI
 			parentForm.Text = "";
             form.Text = ApplicationSingleton.ApplicationName;
 			FitToScreen(form);
+			AddOk(form);
 			
 			form.ShowDialog();
 			form.Dispose();
@@ -27,6 +28,20 @@ namespace LORVORIX.MPE.UI
 			form.StartPosition = FormStartPosition.Manual;
 			form.Bounds = Screen.Current.Bounds;
 			form.Shown += new EventHandler(RaiseActivatedAndGotFocus);
+			SetDropDownLists(form);
+		}
+
+		// A combo box of the Compact Framework is a list to pick from: nothing can be typed into it.
+		private static void SetDropDownLists(Control control)
+		{
+			foreach (Control child in control.Controls)
+			{
+				if (child is ComboBox)
+				{
+					((ComboBox) child).DropDownStyle = ComboBoxStyle.DropDownList;
+				}
+				SetDropDownLists(child);
+			}
 		}
 
 		// A form that comes up on the device gets Activated and GotFocus, where the forms lay out their controls;
@@ -36,6 +51,24 @@ namespace LORVORIX.MPE.UI
 			BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
 			typeof(Form).GetMethod("OnActivated", flags).Invoke(sender, new object[] { e });
 			typeof(Control).GetMethod("OnGotFocus", flags).Invoke(sender, new object[] { e });
+		}
+
+		// The "ok" of a Pocket PC title bar closes the form, which saves it: without a frame it ends the menu bar.
+		private static void AddOk(Form form)
+		{
+			if (form.Menu == null)
+			{
+				form.Menu = new MainMenu();
+			}
+			MenuItem menuItemOk = new MenuItem();
+			menuItemOk.Text = "ok";
+			menuItemOk.Click += new System.EventHandler(menuItemOk_Click);
+			form.Menu.MenuItems.Add(menuItemOk);
+		}
+
+		private static void menuItemOk_Click(object sender, System.EventArgs e)
+		{
+			((MenuItem)sender).GetMainMenu().GetForm().Close();
 		}
 	}
 }
