@@ -176,7 +176,7 @@ namespace LORVORIX.MPE.UI.TimeManagement
 
 			inputPanel.EnabledChanged += new System.EventHandler(this.inputPanel_EnabledChanged);
 
-			dropDownMenuCategory.Align = AlignStyle.Top;
+			dropDownMenuCategory.Align = AlignStyle.Left;
 			dropDownMenuCategory.Label = "Category";
 			dropDownMenuCategory.MaxLength = 80;
 			dropDownMenuCategory.SelectedIndexChanged += new System.EventHandler(this.dropDownMenuCategory_SelectedIndexChanged);

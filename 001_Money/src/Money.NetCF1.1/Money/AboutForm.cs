@@ -113,7 +113,7 @@ namespace LORVORIX.MPE.UI.Money
                     delta = 0;
                 }
                 this.pictureBox.Bounds = new Rectangle(0, 0, screen.Bounds.Width, (140 - delta));  		
-                this.labelMPE.Bounds = new Rectangle(2, (144 - delta), (screen.Bounds.Width - 4), 28);
+                this.labelMPE.Bounds = new Rectangle(2, (142 - delta), (screen.Bounds.Width - 4), 32);
                 this.labelMoney.Bounds = new Rectangle(2, (174 - delta), (screen.Bounds.Width - 4), 28);
                 this.labelVersion.Bounds = new Rectangle(2, (204 - delta), (screen.Bounds.Width - 4), 20); 
                 this.labelCopyright.Bounds = new Rectangle(2, (226 - delta), (screen.Bounds.Width - 4), 20);

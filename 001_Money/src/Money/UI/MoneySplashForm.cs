@@ -155,7 +155,7 @@ namespace LORVORIX.MPE.UI.Money {
 					offsetY=0;
 
 				this.pictureBox.Bounds=new Rectangle(0,0,screen.Bounds.Width,140-offsetY);
-				this.labelMPE.Bounds=new Rectangle(2,144-offsetY,screen.Bounds.Width-4,28);
+				this.labelMPE.Bounds=new Rectangle(2,142-offsetY,screen.Bounds.Width-4,32);
 				this.labelMoney.Bounds=new Rectangle(2,174-offsetY,screen.Bounds.Width-4,28);
 				this.labelVersion.Bounds=new Rectangle(2,204-offsetY,screen.Bounds.Width-4,20);
 				this.progressBar.Bounds=new Rectangle(screen.Bounds.Width/2-90,230-offsetY,180,10);

@@ -3,8 +3,6 @@ namespace LORVORIX.MPE.UI
 	public enum AlignStyle
 	{
 		Left,
-		Right,
-		Top,
-		Bottom
+		Right
 	}
 }
