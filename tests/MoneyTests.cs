@@ -31,6 +31,7 @@ namespace LORVORIX.MPE.Tests
         {
             ArrayList seen = new ArrayList(Application.OpenForms);
             int next = 0;
+            Exception failure = null;
             Timer timer = new Timer();
             timer.Interval = 50;
             timer.Tick += delegate
@@ -41,9 +42,14 @@ namespace LORVORIX.MPE.Tests
                     if (!seen.Contains(form) && form.Visible)
                     {
                         seen.Add(form);
-                        Assert.True(next < answers.Length, "unexpected " + form.GetType().Name + " " + Message(form));
-                        Action<Form> answer = answers[next++];
-                        form.BeginInvoke((MethodInvoker) delegate { answer(form); });
+                        Action<Form> answer = next < answers.Length ? answers[next] : delegate { Assert.Fail("unexpected " + form.GetType().Name + " " + Message(form)); };
+                        next++;
+                        // A failed answer closes its form, so that the test fails instead of waiting on it.
+                        form.BeginInvoke((MethodInvoker) delegate
+                        {
+                            try { answer(form); }
+                            catch (Exception e) { failure = failure ?? e; form.Close(); }
+                        });
                         return;
                     }
                 }
@@ -56,6 +62,10 @@ namespace LORVORIX.MPE.Tests
             finally
             {
                 timer.Dispose();
+            }
+            if (failure != null)
+            {
+                throw failure;
             }
             Assert.Equal(answers.Length, next);
         }
@@ -475,11 +485,17 @@ namespace LORVORIX.MPE.Tests
                     Answer(delegate { Click(money, "menuItemContextModify"); },
                         delegate(Form form)
                         {
-                            Assert.Equal(2, Get<ListView>(form, "listViewSplit").Items.Count);
-                            Get<NumericTextBox>(form, "numericTextBoxAmount").DoubleValue = 60;
+                            ListView splits = Get<ListView>(form, "listViewSplit");
+                            Assert.Equal("Splitted False 2 True", Get<ComboBox>(form, "comboBoxCategory").Text + " " + Get<ComboBox>(form, "comboBoxCategory").Enabled + " " + splits.Items.Count + " " + splits.Enabled);
+                            Get<TabControl>(form, "tabControlTransaction").SelectedIndex = 1;
+                            Select(splits, 1);
+                            Assert.True(Get<MenuItem>(form, "menuItemModifySplit").Enabled && Get<MenuItem>(form, "menuItemDeleteSplit").Enabled);
+                            Click(form, "menuItemModifySplit");
                             form.Close();
-                        });
-                    Assert.Equal(40, AccountMapper.Load(1).WorthBalance);
+                        },
+                        delegate(Form form) { Get<NumericTextBox>(form, "numericTextBoxAmount").DoubleValue = 40; form.Close(); });
+                    Assert.Equal(70, TransactionMapper.Load(1).Amount);
+                    Assert.Equal(30, AccountMapper.Load(1).WorthBalance);
                 }
                 finally
                 {
@@ -559,6 +575,17 @@ namespace LORVORIX.MPE.Tests
                     Assert.Equal(DateTime.Today.AddMonths(1).ToString("d", CultureInfoSingleton.Current) + " Rent -" + Formator.Format(80) + " | ",
                         Texts(Get<ListView>(money, "listViewScheduled")));
                     Assert.Equal(20, AccountMapper.Load(1).WorthBalance);
+
+                    Select(Get<ListView>(money, "listViewScheduled"), 0);
+                    Answer(delegate { Click(money, "menuItemContextModify"); },
+                        delegate(Form form)
+                        {
+                            NumericUpDown every = Get<NumericUpDown>(form, "numericUpDownEvery");
+                            Assert.True(every.Enabled && Get<ComboBox>(form, "comboBoxRepeatType").Enabled);
+                            every.Value = 2;
+                            form.Close();
+                        });
+                    Assert.Equal(2, TransactionMapper.Load(1).Every);
                 }
                 finally
                 {

@@ -201,7 +201,7 @@ namespace LORVORIX.MPE.UI.Money
 			if (transaction.Scheduled && transaction.Repeat)
 			{
 				// Display repetitions
-				this.checkBoxRepeat.Checked = true;
+				this.checkBoxRepeat.CheckState = CheckState.Checked;
 				this.numericUpDownEvery.Value = transaction.Every;
 				// Display repeat types
 				this.InitRepeatTypes(transaction.RepeatType);
@@ -220,7 +220,7 @@ namespace LORVORIX.MPE.UI.Money
 			if (transaction.CategoryId == SPLIT_CATEGORY_ID)
 			{
 				// Display splitted transactions
-				this.checkBoxSplit.Checked = true;
+				this.checkBoxSplit.CheckState = CheckState.Checked;
 				TransactionList list = TransactionMapper.LoadSplit(transaction.Id);
 				for (int i = 0; i < list.Count; i++)
 				{
