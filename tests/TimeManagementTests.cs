@@ -60,6 +60,7 @@ namespace LORVORIX.MPE.Tests
             public Started()
             {
                 Form = new TimeManagementForm();
+                FormManager.FitToScreen(Form);
                 File.Delete(Path.Combine(Path.GetTempPath(), typeof(TimeManagementForm).FullName + ".instance"));
                 Form.Show();
                 Mediator = Get<TimeManagementMediator>(Form, "mediator");
@@ -136,6 +137,10 @@ namespace LORVORIX.MPE.Tests
                 Assert.Equal(Calendar.GetDayNames()[0] + " " + monday.AddDays(-7).Day, weekly.Items[0].Text);
                 tm.Mediator.NextWeek();
                 Assert.Equal(Calendar.GetDayNames()[0] + " " + monday.Day, weekly.Items[0].Text);
+                Select(weekly, 4);
+                tm.Mediator.NextDay();
+                Assert.Equal(monday.AddDays(5), tm.Date);
+                Assert.Equal(1, weekly.SelectedIndices.Count);
             }
         }
 

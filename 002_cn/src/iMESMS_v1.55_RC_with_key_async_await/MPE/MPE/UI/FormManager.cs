@@ -28,11 +28,12 @@ namespace LORVORIX.MPE.UI
 			form.StartPosition = FormStartPosition.Manual;
 			form.Bounds = Screen.Current.Bounds;
 			form.Shown += new EventHandler(RaiseActivatedAndGotFocus);
-			SetDropDownLists(form);
+			SetDeviceControls(form);
 		}
 
-		// A combo box of the Compact Framework is a list to pick from: nothing can be typed into it.
-		private static void SetDropDownLists(Control control)
+		// A combo box of the Compact Framework is a list to pick from: nothing can be typed into it;
+		// a list view selects one item at a time.
+		private static void SetDeviceControls(Control control)
 		{
 			foreach (Control child in control.Controls)
 			{
@@ -40,7 +41,11 @@ namespace LORVORIX.MPE.UI
 				{
 					((ComboBox) child).DropDownStyle = ComboBoxStyle.DropDownList;
 				}
-				SetDropDownLists(child);
+				else if (child is ListView)
+				{
+					((ListView) child).MultiSelect = false;
+				}
+				SetDeviceControls(child);
 			}
 		}
 
