@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
 using LORVORIX.MPE.DataMapper;
@@ -111,9 +112,11 @@ namespace LORVORIX.MPE.Tests
         {
             new ParamListSingleton(ParameterMapper.LoadList("MONEY"));
             MoneySplashForm splash = new MoneySplashForm();
+            FormManager.FitToScreen(splash);
             splash.Show();
             MoneyForm money = null;
             Answer(delegate { money = new MoneyForm(splash); }, answers);
+            FormManager.FitToScreen(money);
             money.Show();
             splash.Dispose();
             splash.Close();
@@ -218,6 +221,10 @@ namespace LORVORIX.MPE.Tests
                     Assert.Equal("Accounts Transactions Scheduled", tabs.TabPages[0].Text + " " + tabs.TabPages[1].Text + " " + tabs.TabPages[2].Text);
                     Assert.Equal("false", ParameterManager.GetParamList().Find("MONEY_SHOW_ACCOUNTS_AS_ICONS").Value);
                     Assert.False(Get<MenuItem>(money, "menuItemMainAdd").Enabled);
+                    Application.DoEvents();
+                    Control show = Get<Control>(money, "dropDownMenuShow"), page = tabs.TabPages[0];
+                    Rectangle onPage = page.RectangleToClient(show.RectangleToScreen(show.ClientRectangle));
+                    Assert.True(onPage.Width > 1 && onPage.Right <= page.ClientSize.Width, "Show switch at " + onPage + " in " + page.ClientSize);
                 }
                 finally
                 {

@@ -107,11 +107,13 @@ namespace LORVORIX.MPE.UI.Money
 			// buttonSubmit
 			// 
 			this.buttonSubmit.Text = "Submit";
+			this.buttonSubmit.Font = new System.Drawing.Font("Microsoft Sans Serif", 7F, System.Drawing.FontStyle.Regular);
 			this.buttonSubmit.Click += new System.EventHandler(this.buttonSubmit_Click);
 			// 
 			// buttonCancel
 			// 
 			this.buttonCancel.Text = "Cancel";
+			this.buttonCancel.Font = new System.Drawing.Font("Microsoft Sans Serif", 7F, System.Drawing.FontStyle.Regular);
 			this.buttonCancel.Click += new System.EventHandler(this.buttonCancel_Click);
 			// 
 			// inputPanel

@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
 
@@ -32,7 +33,7 @@ namespace LORVORIX.MPE.UI
 		}
 
 		// A combo box of the Compact Framework is a list to pick from: nothing can be typed into it;
-		// a list view selects one item at a time.
+		// a list view selects one item at a time; tab pages span the screen.
 		private static void SetDeviceControls(Control control)
 		{
 			foreach (Control child in control.Controls)
@@ -45,7 +46,24 @@ namespace LORVORIX.MPE.UI
 				{
 					((ListView) child).MultiSelect = false;
 				}
+				else if (child is TabControl)
+				{
+					child.LocationChanged += new EventHandler(WidenTabPages);
+					WidenTabPages(child, EventArgs.Empty);
+				}
 				SetDeviceControls(child);
+			}
+		}
+
+		// Mono frames the pages inside their tab control, which the forms place at the left of the screen, as wide as it:
+		// there it reaches beyond the screen by the frame, so that its pages span the screen as on the device.
+		private static void WidenTabPages(object sender, EventArgs e)
+		{
+			Control tabControl = (Control) sender;
+			Rectangle page = tabControl.DisplayRectangle;
+			if (tabControl.Left == 0)
+			{
+				tabControl.SetBounds(-page.X, tabControl.Top, 2 * tabControl.Width - page.Width, tabControl.Height);
 			}
 		}
 
