@@ -309,6 +309,26 @@ namespace LORVORIX.MPE.Tests
                 Assert.Equal(1, CurrencyMapper.Load(1).Rate);
                 Assert.Equal(80, CurrencyMapper.Convert(2, 1, 100));
                 currencies.Close();
+
+                // Money started without a local currency runs on when another currency is edited.
+                CurrencyMapper.Delete(1);
+                MoneyForm money = Start(Tap("No"));
+                try
+                {
+                    Answer(delegate { Click(money, "menuItemCurrencies"); },
+                        delegate(Form form)
+                        {
+                            Select(Get<ListView>(form, "listViewCurrency"), 0);
+                            Click(form, "menuItemContextModifyCurrency");
+                            form.Close();
+                        },
+                        Currency("USD", "US Dollar", 1.5));
+                    Assert.Equal(1.5, CurrencyMapper.Load(2).Rate);
+                }
+                finally
+                {
+                    Quit(money);
+                }
             }
         }
 
@@ -373,6 +393,23 @@ namespace LORVORIX.MPE.Tests
                         {
                             Select(Get<ListView>(icons, "listViewIcons"), 6);
                         });
+                    // A currency added and deleted from the account's dialog leaves the code of the chosen one.
+                    Select(Get<ListView>(money, "listViewAccount"), 0);
+                    Answer(delegate { Click(money, "menuItemContextModify"); },
+                        delegate(Form form)
+                        {
+                            Get<AccountMediator>(form, "mediator").ShowCurrencies();
+                            Assert.Equal("Euro EUR", Get<ComboBox>(form, "comboBoxCurrency").Text + " " + Get<Label>(form, "labelCurrencyCode").Text);
+                            form.Close();
+                        },
+                        delegate(Form currencies)
+                        {
+                            Click(currencies, "menuItemMainAddCurrency");
+                            Select(Get<ListView>(currencies, "listViewCurrency"), 0);
+                            Click(currencies, "menuItemContextDeleteCurrency");
+                            currencies.Close();
+                        },
+                        Currency("AUD", "Australian Dollar", 0.6), Tap("Yes"));
                     Account travel = AccountMapper.Load(2);
                     Assert.Equal("7 2 200 Ann", travel.IconId + " " + travel.CurrencyId + " " + travel.WorthBalance + " " + travel.ContactPerson.FirstName);
                     ListView accounts = Get<ListView>(money, "listViewAccount");
@@ -503,6 +540,35 @@ namespace LORVORIX.MPE.Tests
                         delegate(Form form) { Get<NumericTextBox>(form, "numericTextBoxAmount").DoubleValue = 40; form.Close(); });
                     Assert.Equal(70, TransactionMapper.Load(1).Amount);
                     Assert.Equal(30, AccountMapper.Load(1).WorthBalance);
+
+                    // A category deleted while a new split transaction is open takes its own split away, and only that one.
+                    CategoryMapper.Insert(new Category { ParentId = -1, Name = "Gifts", Path = "Gifts", Type = CategoryType.Expense });
+                    Answer(delegate { Click(money, "menuItemMainAdd"); },
+                        delegate(Form form)
+                        {
+                            Get<TextBox>(form, "textBoxDescription").Text = "Presents";
+                            Get<TabControl>(form, "tabControlTransaction").SelectedIndex = 1;
+                            Get<CheckBox>(form, "checkBoxSplit").Checked = true;
+                            Click(form, "menuItemAdd");
+                            Click(form, "menuItemAdd");
+                            Click(form, "menuItemCategories");
+                            ListView splits = Get<ListView>(form, "listViewSplit");
+                            Assert.Equal("1 (E) Food " + Formator.Format(30), splits.Items.Count + " " + splits.Items[0].Text + " " + Get<Label>(form, "labelSplitTotalContent").Text);
+                            form.Close();
+                        },
+                        delegate(Form form) { form.Tag = "(E) Gifts"; split(form); },
+                        delegate(Form form) { form.Tag = "(E) Food"; split(form); },
+                        delegate(Form categories)
+                        {
+                            TreeView tree = Get<TreeView>(categories, "treeViewCategory");
+                            foreach (TreeNode node in tree.Nodes[0].Nodes)
+                            {
+                                if (node.Text == "Gifts") tree.SelectedNode = node;
+                            }
+                            Click(categories, "menuItemContextDeleteCategory");
+                            categories.Close();
+                        },
+                        Tap("Yes"));
                 }
                 finally
                 {

@@ -149,6 +149,7 @@ namespace LORVORIX.MPE.UI.Money
 			if (this.currentCategoryId == categoryId)
 			{
 				this.index = -1;
+				this.currentCategoryId = -1;
 			}
 		}
 

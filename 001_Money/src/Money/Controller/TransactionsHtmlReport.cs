@@ -140,7 +140,7 @@ namespace LORVORIX.MPE.UI.Money
 				sb.Append("<tr>");
 			}
 			sb.Append("<td colspan=\"2\" align=\"left\">");
-			sb.Append(description);
+			sb.Append(System.Net.WebUtility.HtmlEncode(description));
 			sb.Append("</td>");
 			sb.Append("</tr>");
 		}

@@ -937,7 +937,7 @@ namespace LORVORIX.MPE.UI.Money
 
         public void NotifyUpdateCurrency(Currency currency)
         {
-            if (context.LocalCurrency.Id == currency.Id)
+            if (context.LocalCurrency != null && context.LocalCurrency.Id == currency.Id)
             {
                 context.LocalCurrency = currency;
             }
@@ -978,7 +978,7 @@ namespace LORVORIX.MPE.UI.Money
             }
             else
             {
-                if (context.LocalCurrency.Id == currency.Id)
+                if (context.LocalCurrency != null && context.LocalCurrency.Id == currency.Id)
                 {
                     this.SetProfileAmount(0);
                 }
@@ -987,7 +987,7 @@ namespace LORVORIX.MPE.UI.Money
 
         public void NotifyDeleteCurrency(int currencyId)
         {
-            if (context.LocalCurrency.Id == currencyId)
+            if (context.LocalCurrency != null && context.LocalCurrency.Id == currencyId)
             {
                 context.LocalCurrency = null;
                 this.SetProfileAmount(0);
@@ -1243,7 +1243,7 @@ namespace LORVORIX.MPE.UI.Money
             if (context.ShowFind && inputPanel.Enabled && currentScreen.Bounds.Height >= 320)
             {
                 listViewTransaction.Bounds         = new Rectangle(-1, 65, visibleDesktop.Width + 2, visibleDesktop.Height - 106 + soft);
-                panelTransactionsInfo.Bounds       = new Rectangle(0, visibleDesktop.Height - 41 - soft, visibleDesktop.Width, 19);
+                panelTransactionsInfo.Bounds       = new Rectangle(0, visibleDesktop.Height - 41 + soft, visibleDesktop.Width, 19);
 
                 labelReconciledTitle.Visible       = false;
                 labelReconciledContent.Visible     = false;
@@ -1261,7 +1261,7 @@ namespace LORVORIX.MPE.UI.Money
                     listViewTransaction.Bounds         = new Rectangle(-1, 44, visibleDesktop.Width + 2, visibleDesktop.Height - 85 + soft);
                 }
 
-                panelTransactionsInfo.Bounds       = new Rectangle(0, visibleDesktop.Height - 39 - soft, visibleDesktop.Width, 19);
+                panelTransactionsInfo.Bounds       = new Rectangle(0, visibleDesktop.Height - 41 + soft, visibleDesktop.Width, 19);
 
                 labelReconciledTitle.Visible       = true;
                 labelReconciledContent.Visible     = true;

@@ -904,9 +904,7 @@ namespace LORVORIX.MPE.UI.Money
 			{
 				if (splits[i].CategoryId == categoryId)
 				{
-					this.listViewSplit.Items.RemoveAt(i);
-					this.splits.RemoveAt(i);
-					// Notify the suppression
+					// Notify the suppression: NotifyDeleteSplit removes the split
 					SplitNotifier.Delete(i);
 				}
 				else

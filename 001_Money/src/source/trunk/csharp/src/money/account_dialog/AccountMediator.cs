@@ -318,6 +318,7 @@ namespace LORVORIX.MPE.UI.Money
                 if ( (int)currencyIds[index] == currencyId )
                 {
                     currencyIds.RemoveAt( index );
+                    currencyCodes.RemoveAt( index );
                     comboBoxCurrency.Items.RemoveAt( index );
 
                     if ( comboBoxCurrency.Items.Count > 0 )
