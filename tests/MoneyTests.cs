@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Data;
 using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
@@ -370,6 +371,16 @@ namespace LORVORIX.MPE.Tests
                 Assert.Single(tree.Nodes[0].Nodes);
                 Category saved = CategoryMapper.Load((int) groceries.Tag);
                 Assert.Equal("Food:Groceries " + CategoryType.Expense, saved.Path + " " + saved.Type);
+
+                // A category with a used sub-category is kept whole, its other sub-categories too.
+                Category restaurant = new Category { ParentId = saved.ParentId, Name = "Restaurant", Path = "Food:Restaurant", Type = CategoryType.Expense };
+                CategoryMapper.Insert(restaurant);
+                TransactionMapper.Insert(new Transaction { AccountId = 1, Date = DateTime.Today, Description = "Lunch", Reference = "", Action = Action.Debit, CategoryId = restaurant.Id, Amount = 12, Scheduled = true },
+                    CategoryType.Expense, -1, -1, null, 1);
+                tree.SelectedNode = tree.Nodes[0].Nodes[0];
+                Answer(delegate { Click(categories, "menuItemContextDeleteCategory"); },
+                    Tap("Yes"), Tap("OK", new CategoryInUseException().Message));
+                Assert.Equal("Food:Groceries", CategoryMapper.Load(saved.Id).Path);
                 categories.Close();
             }
         }
@@ -484,6 +495,10 @@ namespace LORVORIX.MPE.Tests
                     Assert.Equal(Formator.Format(1950), Get<Label>(money, "labelWorthContent").Text);
                     Assert.Equal(125, AccountMapper.Load(2).WorthBalance);
                     Assert.Equal(Formator.Format(1950 + 100) + " EUR", Get<Label>(money, "labelProfileWorthContent").Text);
+
+                    // Forced, as after a failed import, an account with transfers is deleted without a question.
+                    Answer(delegate { Assert.True(AccountMapper.Delete(2, true)); });
+                    Assert.Equal(1, AccountMapper.Count());
                 }
                 finally
                 {
@@ -686,6 +701,36 @@ namespace LORVORIX.MPE.Tests
                     Assert.Equal(0, TransactionMapper.LoadScheduledViewList(1).Tables[0].Rows.Count + TransactionMapper.LoadScheduledViewList(2).Tables[0].Rows.Count);
                     Assert.Equal(1, TransactionMapper.LoadTransactionViewList(2, DateTime.Today.AddDays(-21)).Tables[0].Rows.Count);
                     Assert.Equal(Formator.Format(-200), Get<Label>(money, "labelWorthContent").Text);
+
+                    // Weekly split transactions: each occurrence keeps its parts at its own date; the scheduled one takes
+                    // its parts to its next date, or away with it at its end.
+                    Transaction ending = new Transaction { AccountId = 2, Date = DateTime.Today.AddDays(-7), Description = "Lunch", Action = Action.Debit, Reference = "",
+                        CategoryId = 0, Amount = 15, Scheduled = true, Repeat = true, Every = 1, RepeatType = RepeatType.Weeks, StopAfter = DateTime.Today.AddDays(3) };
+                    Transaction going = ending.Clone();
+                    going.Date = DateTime.Today;
+                    going.StopAfter = DateTime.Today.AddDays(30);
+                    foreach (Transaction scheduled in new[] { ending, going })
+                    {
+                        TransactionList parts = new TransactionList();
+                        parts.Add(new Transaction { CategoryId = 2, Amount = 10 });
+                        parts.Add(new Transaction { CategoryId = 3, Amount = 5 });
+                        TransactionMapper.Insert(scheduled, CategoryType.Split, -1, -1, parts, 1);
+                    }
+                    Click(money, "menuItemProcessScheduled");
+                    string days = "";
+                    foreach (DateTime day in new[] { DateTime.Today.AddDays(-7), DateTime.Today })
+                    {
+                        foreach (DataRow row in TransactionMapper.LoadTransactionViewList(2, day).Tables[0].Rows)
+                        {
+                            foreach (Transaction part in TransactionMapper.LoadSplit((int) row["Id"]))
+                            {
+                                days += (part.Date - DateTime.Today).Days + " ";
+                            }
+                        }
+                    }
+                    Assert.Equal("-7 -7 0 0 0 0 ", days);
+                    Assert.Empty(TransactionMapper.LoadSplit(ending.Id));
+                    Assert.Equal(7, (TransactionMapper.LoadSplit(going.Id)[1].Date - DateTime.Today).Days);
                 }
                 finally
                 {

@@ -29,6 +29,23 @@ namespace LORVORIX.MPE.Tests
         }
 
         [Fact]
+        public void AnImageButtonResizedAfterItsFirstPaintPaintsAllOfItsNewSize()
+        {
+            using (Form form = new Form())
+            {
+                form.BackColor = Color.Red;
+                ImageButton button = new ImageButton();
+                button.Bounds = new Rectangle(0, 0, 10, 10);
+                form.Controls.Add(button);
+                Bitmap bitmap = new Bitmap(30, 30);
+                button.DrawToBitmap(bitmap, new Rectangle(0, 0, 10, 10));
+                button.Size = new Size(30, 30);
+                button.DrawToBitmap(bitmap, new Rectangle(0, 0, 30, 30));
+                Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(25, 25).ToArgb());
+            }
+        }
+
+        [Fact]
         public void ASecondInstanceOfAProgramIsRefusedUntilTheFirstEnds()
         {
             using (Form form = new Form())

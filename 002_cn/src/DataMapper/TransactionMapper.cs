@@ -782,13 +782,13 @@ namespace LORVORIX.MPE.DataMapper
 								t.Date = dueDate;
 
 								if (t.CategoryId == 0)
-									UpdateSplit(t);
+									UpdateSplit(Load(sourceTransactionId));
                             
 							}
 							else
 							{
 								if (t.CategoryId == 0)
-									DeleteSplit(t.Id);
+									DeleteSplit(sourceTransactionId);
 								r.Delete();
 								break;
 							}

@@ -573,6 +573,24 @@ namespace LORVORIX.MPE.DataMapper
             {
                 if ((r.BOF && r.EOF))
                 {
+                    // Also in use when one of its sub-categories is
+                    Recordset c = new Recordset();
+                    c.Open("Select Id From Categories Where ParentId = " + SqlParameterEncoder.Encode(id), ConnectionSingleton.Get(), LockType.ReadOnly);
+                    try
+                    {
+                        for (; !c.EOF; c.MoveNext())
+                        {
+                            if (IsInUse((int)c.Fields["Id"].Value))
+                            {
+                                return true;
+                            }
+                        }
+                    }
+                    finally
+                    {
+                        c.Close();
+                        c.Dispose();
+                    }
                     return false;
                 }
                 else

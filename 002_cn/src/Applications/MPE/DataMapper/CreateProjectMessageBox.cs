@@ -13,7 +13,7 @@ namespace LORVORIX.MPE.DataMapper
 
 		public static DialogResult Show(string projectName)
 		{
-			return MessageBox.Show("The project \"" + projectName + "\" doesn't exist. Would you like to create it?", "Import", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button3);
+			return MessageBox.Show("The project \"" + projectName + "\" doesn't exist. Would you like to create it?", "Import", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
 		}
 	}
 }

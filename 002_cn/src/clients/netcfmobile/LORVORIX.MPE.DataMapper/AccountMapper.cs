@@ -283,9 +283,9 @@ namespace LORVORIX.MPE.DataMapper
 		
 		public static bool Delete(int id, bool force)
 		{
-			if (TransactionMapper.CountAccountTransfers(id) > 0 &&
-				DeleteAccountTransfersMessageBox.Show() == DialogResult.No &&
-				!force)
+			if (!force &&
+				TransactionMapper.CountAccountTransfers(id) > 0 &&
+				DeleteAccountTransfersMessageBox.Show() == DialogResult.No)
 			{
 				return false;
 			}

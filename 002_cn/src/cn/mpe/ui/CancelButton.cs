@@ -37,6 +37,7 @@ namespace LORVORIX.MPE.UI {
 			ia.SetColorKey(this.BackgroundImageColor(image), this.BackgroundImageColor(image));
 											
 			g.DrawImage(image, new Rectangle(2, 2, 21, 21), 0, 0, 21, 21, GraphicsUnit.Pixel, ia);						
+			ia.Dispose();
 
 			e.Graphics.DrawImage(this.bmpOffscreen, 0, 0);
 

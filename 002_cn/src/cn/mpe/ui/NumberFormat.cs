@@ -16,6 +16,8 @@ namespace LORVORIX.MPE.UI {
 				return true;
 			} catch (FormatException) {
 				return false;
+			} catch (OverflowException) {
+				return false;
 			}
 		}
 

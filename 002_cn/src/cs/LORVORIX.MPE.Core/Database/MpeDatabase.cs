@@ -55,11 +55,13 @@ namespace LORVORIX.MPE.Database
                     }
                     else
                     {
+                        connection.Close();
                         throw new VersionNotCompatibleException();
                     }
                 }
                 else if (!currentDllVersion.Equals(fileVersion))
                 {
+                    connection.Close();
                     throw new VersionNotCompatibleException();
                 }
             }

@@ -91,9 +91,9 @@ namespace LORVORIX.MPE.Database
                 {
                     // The source database connects Connection.
                     Connection fromConnection = new Connection();
-                    fromConnection.Open(DATABASE_PATH);
                     try
                     {
+                        fromConnection.Open(DATABASE_PATH);
                         // The object database connects Connection.
                         Connection toConnection = new Connection();
                         toConnection.Open(TEMP_DATABASE_PATH);

@@ -76,7 +76,7 @@ namespace LORVORIX.MPE.Database
 
         public static string Encode(double val)
         {
-            return val.ToString();
+            return val.ToString(System.Globalization.CultureInfo.InvariantCulture);
         }
 
         public static string Encode(bool val)

@@ -285,6 +285,11 @@ namespace LORVORIX.MPE.UI
 		{
 			if (this.bmp == null || this.bmp.Width != this.Width || this.bmp.Height != this.Height)
 			{
+				if (this.bmp != null)
+				{
+					this.graphics.Dispose();
+					this.bmp.Dispose();
+				}
 				this.bmp = new Bitmap(this.Width, this.Height);
 				this.graphics = Graphics.FromImage(this.bmp);
 				
@@ -309,6 +314,10 @@ namespace LORVORIX.MPE.UI
 			}
 			if (this.brushFore == null || this.brushFore.Color != this.ForeColor)
 			{
+				if (this.brushFore != null)
+				{
+					this.brushFore.Dispose();
+				}
 				this.brushFore = new SolidBrush(this.ForeColor);
 			}
 			if (this.brushDisabled == null)

@@ -210,6 +210,7 @@ namespace System.Windows.Forms {
 		/// </summary>
 		public void DestroyHTMLControl( ) {
 			DestroyWindow(_hwndHtml);
+			_hwndHtml = IntPtr.Zero;
 		}
 
 		/// <summary>

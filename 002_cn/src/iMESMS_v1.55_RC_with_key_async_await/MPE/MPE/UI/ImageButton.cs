@@ -39,8 +39,12 @@ namespace LORVORIX.MPE.UI
 
 		protected override void OnPaint(PaintEventArgs e)
 		{
-			if (this.bmpOffscreen == null) 
+			if (this.bmpOffscreen == null || this.bmpOffscreen.Size != this.ClientSize) 
 			{
+				if (this.bmpOffscreen != null)
+				{
+					this.bmpOffscreen.Dispose();
+				}
 				this.bmpOffscreen = new Bitmap(this.ClientSize.Width , this.ClientSize.Height );
 			}
 			
@@ -61,6 +65,7 @@ namespace LORVORIX.MPE.UI
 				ImageAttributes attributes = new ImageAttributes();
 				attributes.SetColorKey(this.BackgroundImageColor(this.image), this.BackgroundImageColor(this.image));
 				graphics.DrawImage(this.image, rectangle, 0, 0, this.image.Width, this.image.Height, GraphicsUnit.Pixel, attributes);
+				attributes.Dispose();
 			}
 			
 			if (this.mouseDown)
