@@ -1577,11 +1577,11 @@ namespace LORVORIX.MPE.UI.TimeManagement
 					{
 						if (eInfo.Hours.Value == 0 && eInfo.RecordingTime > 0)
 						{
-							lvi.ImageIndex = (int)Icon.RECORDING_PAUSED;
+							lvi.ImageIndex = (int)Icon.RECORDING;
 						}
 						else
 						{
-							lvi.ImageIndex = (int)Icon.RECORDING;
+							lvi.ImageIndex = (int)Icon.RECORDING_PAUSED;
 						}
 					}
 					else

@@ -507,8 +507,13 @@ namespace LORVORIX.MPE.UI.TimeManagement
             {
                 mediator.Quit();
             }
-            catch (Exception)
+            catch (Exception exception)
             {
+                cancelButtonGeneral.Visible = false;
+                cancelButtonTasks.Visible = false;
+                ErrorMessageBox.Show(exception);
+                cancelButtonGeneral.Visible = true;
+                cancelButtonTasks.Visible = true;
             }
         }
 
