@@ -522,14 +522,19 @@ namespace LORVORIX.MPE.Tests
                         Get<NumericTextBox>(form, "numericTextBoxAmount").DoubleValue = 30;
                         form.Close();
                     };
+                    // A new transaction of the given description, split in two on its Split tab.
+                    Action<Form, string> splitInTwo = delegate(Form form, string description)
+                    {
+                        Get<TextBox>(form, "textBoxDescription").Text = description;
+                        Get<TabControl>(form, "tabControlTransaction").SelectedIndex = 1;
+                        Get<CheckBox>(form, "checkBoxSplit").Checked = true;
+                        Click(form, "menuItemAdd");
+                        Click(form, "menuItemAdd");
+                    };
                     Answer(delegate { Click(money, "menuItemMainAdd"); },
                         delegate(Form form)
                         {
-                            Get<TextBox>(form, "textBoxDescription").Text = "Shopping";
-                            Get<TabControl>(form, "tabControlTransaction").SelectedIndex = 1;
-                            Get<CheckBox>(form, "checkBoxSplit").Checked = true;
-                            Click(form, "menuItemAdd");
-                            Click(form, "menuItemAdd");
+                            splitInTwo(form, "Shopping");
                             Assert.Equal(Formator.Format(60), Get<Label>(form, "labelSplitTotalContent").Text);
                             form.Close();
                         },
@@ -561,11 +566,7 @@ namespace LORVORIX.MPE.Tests
                     Answer(delegate { Click(money, "menuItemMainAdd"); },
                         delegate(Form form)
                         {
-                            Get<TextBox>(form, "textBoxDescription").Text = "Presents";
-                            Get<TabControl>(form, "tabControlTransaction").SelectedIndex = 1;
-                            Get<CheckBox>(form, "checkBoxSplit").Checked = true;
-                            Click(form, "menuItemAdd");
-                            Click(form, "menuItemAdd");
+                            splitInTwo(form, "Presents");
                             Click(form, "menuItemCategories");
                             ListView splits = Get<ListView>(form, "listViewSplit");
                             Assert.Equal("1 (E) Food " + Formator.Format(30), splits.Items.Count + " " + splits.Items[0].Text + " " + Get<Label>(form, "labelSplitTotalContent").Text);
