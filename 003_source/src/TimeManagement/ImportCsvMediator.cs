@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using Microsoft.WindowsCE.Forms;
 using LORVORIX.MPE.DataMapper;
 
-namespace LORVORIX.MPE.UI.TimeManagement.Cynovex
+namespace LORVORIX.MPE.UI.TimeManagement
 {
 	// The folders of the device in a tree, the CSV files of the selected folder in a list: the selected file is
 	// imported when the form closes. The space between the tree and the list moves with the stylus.

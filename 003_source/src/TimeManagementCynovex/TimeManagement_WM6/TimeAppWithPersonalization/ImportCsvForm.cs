@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using System.ComponentModel;
-using LORVORIX.MPE.UI.TimeManagement.Cynovex;
 using Microsoft.WindowsCE.Forms;
 using Microsoft.Win32;
 using System.Reflection;
