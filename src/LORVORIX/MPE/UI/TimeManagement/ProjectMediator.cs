@@ -483,11 +483,11 @@ namespace LORVORIX.MPE.UI.TimeManagement
 				if (tasks == null) {
 					dataGridRow["ProjectPrice"] = "";
 				} else {
-					int take = FindTaskPos(taskId, tasks);
-					if (take == -1) {
+					int taskPos = FindTaskPos(taskId, tasks);
+					if (taskPos == -1) {
 						dataGridRow["ProjectPrice"] = "";
 					} else {
-						dataGridRow["ProjectPrice"] = Formator.Format(tasks[take].Price);
+						dataGridRow["ProjectPrice"] = Formator.Format(tasks[taskPos].Price);
 					}
 				}
 				/*

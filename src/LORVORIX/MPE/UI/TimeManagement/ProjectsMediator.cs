@@ -207,8 +207,8 @@ namespace LORVORIX.MPE.UI.TimeManagement
 		/// </summary>
 		public void Activate()
 		{
-			Screen test = Screen.Current;
-			if(currentScreen == null || !currentScreen.Equals(test))
+			Screen screen = Screen.Current;
+			if(currentScreen == null || !currentScreen.Equals(screen))
 			{				
 				Rectangle desktopBounds = inputPanel.VisibleDesktop;
 				
@@ -220,7 +220,7 @@ namespace LORVORIX.MPE.UI.TimeManagement
 				dropDownMenuCategory.Location = new Point(0, 1);
 				dropDownMenuState.Location = new Point(desktopBounds.Width - 1, 1);
 
-				currentScreen = test;
+				currentScreen = screen;
 			}
 		}
 		
@@ -380,7 +380,7 @@ namespace LORVORIX.MPE.UI.TimeManagement
 
 			ListViewItem listViewItem;
 	
-			int index;
+			int projectId;
 			for(int i = 0; i < dataTable.Rows.Count; i++)
 			{
 				listViewItem = new ListViewItem((string)dataTable.Rows[i]["Name"]);
@@ -406,10 +406,10 @@ namespace LORVORIX.MPE.UI.TimeManagement
 
 				listViewProjects.Items.Add(listViewItem);
 
-				index = (int)dataTable.Rows[i]["Id"];
-				projectIds.Add(index);
+				projectId = (int)dataTable.Rows[i]["Id"];
+				projectIds.Add(projectId);
 
-				if(index == id)
+				if(projectId == id)
 				{
 					listViewProjects.Items[i].Selected = true;
 				}

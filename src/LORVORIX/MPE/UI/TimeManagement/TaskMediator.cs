@@ -182,13 +182,13 @@ namespace LORVORIX.MPE.UI.TimeManagement
 			{
 				Screen currentScreen = Screen.Current;
 
-				Rectangle visibleDelsktop = currentScreen.GetVisibleDesktop(inputPanel);
+				Rectangle visibleDesktop = currentScreen.GetVisibleDesktop(inputPanel);
 				int offset = currentScreen.Offset;
 
 				// TextBoxDescription
-				textBoxDescription.Bounds = new Rectangle(74, 46, visibleDelsktop.Width - 78, visibleDelsktop.Height - 50 + offset);
+				textBoxDescription.Bounds = new Rectangle(74, 46, visibleDesktop.Width - 78, visibleDesktop.Height - 50 + offset);
 
-				panelTask.Bounds = new Rectangle(0, 0, visibleDelsktop.Width, visibleDelsktop.Height + 1);
+				panelTask.Bounds = new Rectangle(0, 0, visibleDesktop.Width, visibleDesktop.Height + 1);
 			}
 		}
 

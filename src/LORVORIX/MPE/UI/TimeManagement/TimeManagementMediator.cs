@@ -1922,7 +1922,7 @@ namespace LORVORIX.MPE.UI.TimeManagement
 						int pos = listViewWeeklyView.SelectedIndices[0];
 
 						bool alreadyAsked = false;
-						bool deleteRecurrence = false;
+						bool updateRecurringEntries = false;
 
 						for(int i = 0; i < data.CurrentWeek.Days[listViewWeeklyView.SelectedIndices[0]].Entries.Count; i++)
 						{
@@ -1932,14 +1932,14 @@ namespace LORVORIX.MPE.UI.TimeManagement
 							{
 								if (UpdateRecurringEntriesMessageBox.Show() == DialogResult.Yes)
 								{
-									deleteRecurrence = true;
+									updateRecurringEntries = true;
 								}
 
 								Application.DoEvents();
 								alreadyAsked = true;
 							}
 
-							EntryMapper.SetType(entry.Id, type, deleteRecurrence);
+							EntryMapper.SetType(entry.Id, type, updateRecurringEntries);
 						}
 
 						LoadWeekData();
