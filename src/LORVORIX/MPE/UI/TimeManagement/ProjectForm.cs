@@ -39,7 +39,7 @@ namespace LORVORIX.MPE.UI.TimeManagement
         private DataGrid dataGridTasks;
         private DataGridTableStyle dataGridTableStyleTasks;
         private DataGridTextBoxColumn dataGridTextBoxColumnTask;
-        private DataGridTextBoxColumn dataGridTextBoxColumnIsDefaultPrice;
+        private DataGridTextBoxColumn dataGridTextBoxColumnDefaultPrice;
         private DataGridTextBoxColumn dataGridTextBoxColumnProjectPrice;
         private CancelButton cancelButtonGeneral;
         private CancelButton cancelButtonTasks;
@@ -213,7 +213,7 @@ namespace LORVORIX.MPE.UI.TimeManagement
             dataGridTasks = new DataGrid();
             dataGridTableStyleTasks = new DataGridTableStyle();
             dataGridTextBoxColumnTask = new DataGridTextBoxColumn();
-            dataGridTextBoxColumnIsDefaultPrice = new DataGridTextBoxColumn();
+            dataGridTextBoxColumnDefaultPrice = new DataGridTextBoxColumn();
             dataGridTextBoxColumnProjectPrice = new DataGridTextBoxColumn();
             mainMenu = new MainMenu();
             numericTextBoxTaskPrice = new NumericTextBox();
@@ -329,7 +329,7 @@ namespace LORVORIX.MPE.UI.TimeManagement
             checkBoxInternal.Checked = true;
             checkBoxInternal.CheckState = CheckState.Checked;
             checkBoxInternal.Text = "Internal";
-            checkBoxInternal.CheckedChanged += new EventHandler(checkBoxInternal_CheckStateChanged);
+            checkBoxInternal.CheckedChanged += new EventHandler(checkBoxInternal_CheckedChanged);
             //
             // numericTextBoxPHMinutes
             //
@@ -395,7 +395,7 @@ namespace LORVORIX.MPE.UI.TimeManagement
             // dataGridTableStyleTasks
             //
             dataGridTableStyleTasks.GridColumnStyles.Add(dataGridTextBoxColumnTask);
-            dataGridTableStyleTasks.GridColumnStyles.Add(dataGridTextBoxColumnIsDefaultPrice);
+            dataGridTableStyleTasks.GridColumnStyles.Add(dataGridTextBoxColumnDefaultPrice);
             dataGridTableStyleTasks.GridColumnStyles.Add(dataGridTextBoxColumnProjectPrice);
             //
             // dataGridTextBoxColumnTask
@@ -405,11 +405,11 @@ namespace LORVORIX.MPE.UI.TimeManagement
             dataGridTextBoxColumnTask.NullText = "(null)";
             dataGridTextBoxColumnTask.Width = 90;
             //
-            // dataGridTextBoxColumnIsDefaultPrice
+            // dataGridTextBoxColumnDefaultPrice
             //
-            dataGridTextBoxColumnIsDefaultPrice.HeaderText = "Default";
-            dataGridTextBoxColumnIsDefaultPrice.MappingName = "DefaultPrice";
-            dataGridTextBoxColumnIsDefaultPrice.NullText = "(null)";
+            dataGridTextBoxColumnDefaultPrice.HeaderText = "Default";
+            dataGridTextBoxColumnDefaultPrice.MappingName = "DefaultPrice";
+            dataGridTextBoxColumnDefaultPrice.NullText = "(null)";
             //
             // dataGridTextBoxColumnProjectPrice
             //
@@ -518,7 +518,7 @@ namespace LORVORIX.MPE.UI.TimeManagement
         }
 
 
-        private void checkBoxInternal_CheckStateChanged(object sender, EventArgs e)
+        private void checkBoxInternal_CheckedChanged(object sender, EventArgs e)
         {
             try
             {
