@@ -315,7 +315,6 @@ namespace LORVORIX.MPE.UI.TimeManagement
 		public void UpdateRowAndFormatTaskPrice()
 		{
 			if (editingTask) {
-				DataGridCell currentCell = dataGridTasks.CurrentCell;
 				int currentRowIndex = dataGridTasks.CurrentRowIndex;
 				if (numericTextBoxTaskPrice.DoubleValue == 0) {
 					// Delete.

@@ -1797,7 +1797,7 @@ namespace LORVORIX.MPE.UI.TimeManagement
 		{
 			for (int i=0;i<7;i++)
 			{
-				tabControlDailyView.TabPages[i].Text = data.DayNames[i].ToString().Substring(0, 1).ToUpper() + " " + data.CurrentWeek.Days[i].Date.Day;
+				tabControlDailyView.TabPages[i].Text = data.DayNames[i].Substring(0, 1).ToUpper() + " " + data.CurrentWeek.Days[i].Date.Day;
 			}
 		}
 
