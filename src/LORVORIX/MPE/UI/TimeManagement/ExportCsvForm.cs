@@ -73,9 +73,6 @@ namespace LORVORIX.MPE.UI.TimeManagement
 			labelTask.Text = "Task:";
 			checkBoxRecordingEntries.Text = "Include recording entries";
 			//
-			// comboBoxes
-			//
-			//
 			// dateTimePickers
 			//
 			dateTimePickerFromDate.Format = DateTimePickerFormat.Short;
