@@ -130,10 +130,8 @@ namespace LORVORIX.MPE.UI.Money {
 		}
 
 		private void InitMediator(Form parentForm) {
-			/*===MED1: Create mediator */
 			this.mediator = new MoneyMediator();
 
-			/*===MED2: Register all widgets */
 			this.mediator.RegisterFormMoney(this);
 			this.mediator.RegisterParentForm(parentForm);
 			this.mediator.RegisterTabControlMoney(this.tabControlMoney);
@@ -587,7 +585,6 @@ namespace LORVORIX.MPE.UI.Money {
 		}
 
 		protected override void Dispose(bool disposing) {
-			/*===DISP1: Dispose widgets */
 			this.listViewAccount.Dispose();
 			this.listViewScheduled.Dispose();
 			this.listViewTransaction.Dispose();
@@ -619,11 +616,9 @@ namespace LORVORIX.MPE.UI.Money {
 			this.panelMoney.Dispose();
 			this.panelAccountsInfo.Dispose();
 			this.panelTransactionsInfo.Dispose();
-			/*===DISP2: Dispose single instance guard */
 			if (this.oneInstance != null) {
 				this.oneInstance.Dispose();
 			}
-			/*===DISP3: Super dispose */
 			base.Dispose(disposing);
 		}
 
