@@ -41,7 +41,7 @@ namespace LORVORIX.MPE.UI.Money
 			LoadCategories(-1);
 			treeViewCategory.Focus();
 			categoryNotifier = new CategoryNotifier();
-			categoryNotifier.Register((CategoryObserver) (object) formCategories);
+			categoryNotifier.Register((CategoryObserver) formCategories);
 		}
 
 		public void SetCategory()
@@ -227,7 +227,7 @@ namespace LORVORIX.MPE.UI.Money
 
 		public void CloseForm()
 		{
-			categoryNotifier.Unregister((CategoryObserver) (object) formCategories);
+			categoryNotifier.Unregister((CategoryObserver) formCategories);
 			parentForm.BringToFront();
 		}
 

@@ -175,17 +175,17 @@ namespace LORVORIX.MPE.UI.Money
             PulseNotifier.Pulse();
 
             profileNotifier = new ProfileNotifier();
-            profileNotifier.Register((ProfileObserver) (object) formMoney);
+            profileNotifier.Register((ProfileObserver) formMoney);
             accountNotifier = new AccountNotifier();
-            accountNotifier.Register((AccountObserver) (object) formMoney);
+            accountNotifier.Register((AccountObserver) formMoney);
             currencyNotifier = new CurrencyNotifier();
-            currencyNotifier.Register((CurrencyObserver) (object) formMoney);
+            currencyNotifier.Register((CurrencyObserver) formMoney);
             transactionNotifier = new TransactionNotifier();
-            transactionNotifier.Register((TransactionObserver) (object) formMoney);
+            transactionNotifier.Register((TransactionObserver) formMoney);
             categoryNotifier = new CategoryNotifier();
-            categoryNotifier.Register((CategoryObserver) (object) formMoney);
+            categoryNotifier.Register((CategoryObserver) formMoney);
             parameterNotifier = new ParameterNotifier();
-            parameterNotifier.Register((ParameterObserver) (object) formMoney);
+            parameterNotifier.Register((ParameterObserver) formMoney);
 
             PulseNotifier.Pulse();
         }
@@ -829,12 +829,12 @@ namespace LORVORIX.MPE.UI.Money
 
         public void Close()
         {
-            this.profileNotifier.Unregister((ProfileObserver) (object) formMoney);
-            this.accountNotifier.Unregister((AccountObserver) (object) formMoney);
-            this.currencyNotifier.Unregister((CurrencyObserver) (object) formMoney);
-            this.transactionNotifier.Unregister((TransactionObserver) (object) formMoney);
-            this.categoryNotifier.Unregister((CategoryObserver) (object) formMoney);
-            this.parameterNotifier.Unregister((ParameterObserver) (object) formMoney);
+            this.profileNotifier.Unregister((ProfileObserver) formMoney);
+            this.accountNotifier.Unregister((AccountObserver) formMoney);
+            this.currencyNotifier.Unregister((CurrencyObserver) formMoney);
+            this.transactionNotifier.Unregister((TransactionObserver) formMoney);
+            this.categoryNotifier.Unregister((CategoryObserver) formMoney);
+            this.parameterNotifier.Unregister((ParameterObserver) formMoney);
 
             if (inputPanel.Enabled)
             {
@@ -847,12 +847,12 @@ namespace LORVORIX.MPE.UI.Money
 
         public void Quit()
         {
-            this.profileNotifier.Unregister((ProfileObserver) (object) formMoney);
-            this.accountNotifier.Unregister((AccountObserver) (object) formMoney);
-            this.currencyNotifier.Unregister((CurrencyObserver) (object) formMoney);
-            this.transactionNotifier.Unregister((TransactionObserver) (object) formMoney);
-            this.categoryNotifier.Unregister((CategoryObserver) (object) formMoney);
-            this.parameterNotifier.Unregister((ParameterObserver) (object) formMoney);
+            this.profileNotifier.Unregister((ProfileObserver) formMoney);
+            this.accountNotifier.Unregister((AccountObserver) formMoney);
+            this.currencyNotifier.Unregister((CurrencyObserver) formMoney);
+            this.transactionNotifier.Unregister((TransactionObserver) formMoney);
+            this.categoryNotifier.Unregister((CategoryObserver) formMoney);
+            this.parameterNotifier.Unregister((ParameterObserver) formMoney);
 
             if (inputPanel.Enabled)
             {
