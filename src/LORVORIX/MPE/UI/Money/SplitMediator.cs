@@ -73,7 +73,7 @@ namespace LORVORIX.MPE.UI.Money
 
 					Split split = new Split();
 					split.Index = this.index;
-					split.CategoryId = (int) categoryIds[comboBoxCategory.SelectedIndex];
+					split.CategoryId = categoryIds[comboBoxCategory.SelectedIndex];
 					split.Amount = this.numericTextBoxAmount.DoubleValue;
 
 					if (index == -1 && currentCategoryId == -1)
@@ -133,13 +133,13 @@ namespace LORVORIX.MPE.UI.Money
 			}
 			else
 			{
-				this.InitCategories((int) this.categoryIds[this.comboBoxCategory.SelectedIndex]);
+				this.InitCategories(this.categoryIds[this.comboBoxCategory.SelectedIndex]);
 			}
 		}
 
 		public void NotifyUpdateCategory(Category category)
 		{
-			this.InitCategories((int) this.categoryIds[this.comboBoxCategory.SelectedIndex]);
+			this.InitCategories(this.categoryIds[this.comboBoxCategory.SelectedIndex]);
 		}
 
 		public void NotifyDeleteCategory(int categoryId)

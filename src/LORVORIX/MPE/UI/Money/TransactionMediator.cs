@@ -231,7 +231,7 @@ namespace LORVORIX.MPE.UI.Money
 			else
 			{
 				this.numericTextBoxAmount.DoubleValue = transaction.Amount;
-				this.labelSplitTotalContent.Text = Formator.Format((double)0);
+				this.labelSplitTotalContent.Text = Formator.Format(0);
 			}
 
 			// Common initialization
@@ -353,7 +353,7 @@ namespace LORVORIX.MPE.UI.Money
 					}
 					else
 					{
-						destinationExchangeRatio = (double)1;
+						destinationExchangeRatio = 1;
 					}
 
 					// Set cursor to WaitCursor
