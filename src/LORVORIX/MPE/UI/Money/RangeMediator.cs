@@ -115,7 +115,7 @@ namespace LORVORIX.MPE.UI.Money
 			this.comboBoxRange = comboBoxRange;
 		}
 
-		public void RegisterlabelFrom(Label labelFrom)
+		public void RegisterLabelFrom(Label labelFrom)
 		{
 			this.labelFrom = labelFrom;
 		}

@@ -123,7 +123,7 @@ namespace LORVORIX.MPE.UI.Money
                 // RangeMediator
                 this.rangeMediator = new RangeMediator();
                 this.rangeMediator.RegisterComboBoxRange(this.comboBoxRange);
-                this.rangeMediator.RegisterlabelFrom(this.labelFromDate);
+                this.rangeMediator.RegisterLabelFrom(this.labelFromDate);
                 this.rangeMediator.RegisterDateTimePickerFrom(this.dateTimePickerFromDate);
                 this.rangeMediator.RegisterLabelTo(this.labelToDate);
                 this.rangeMediator.RegisterDateTimePickerTo(this.dateTimePickerToDate);

@@ -58,7 +58,7 @@ namespace LORVORIX.MPE.UI.Money
       mediator.RegisterLabelReference(labelReference);
       mediator.RegisterLabelReconciled(labelReconciled);
       mediator.RegisterLabelAmount(labelAmount);
-      mediator.RegisterlabelCategory(labelCategory);
+      mediator.RegisterLabelCategory(labelCategory);
       mediator.RegisterLabelAction(labelAction);
       mediator.RegisterLabelDescription(labelDescription);
       mediator.RegisterLabelDate(labelDate);

@@ -1182,7 +1182,7 @@ namespace LORVORIX.MPE.UI.Money
 		/// Bound mediator to label category view
 		/// </summary>
 		/// <param name="labelCategory">The label category view</param>
-		public void RegisterlabelCategory(Label labelCategory)
+		public void RegisterLabelCategory(Label labelCategory)
 		{
 			this.labelCategory = labelCategory;
 		}
