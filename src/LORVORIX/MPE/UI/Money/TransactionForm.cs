@@ -790,7 +790,7 @@ namespace LORVORIX.MPE.UI.Money
     {
       try
       {
-        mediator.DesableInputPanel();
+        mediator.DisableInputPanel();
       }
       catch (Exception ex)
       {

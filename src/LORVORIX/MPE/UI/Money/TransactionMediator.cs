@@ -608,7 +608,7 @@ namespace LORVORIX.MPE.UI.Money
 		/// <summary>
 		/// Hide the input panel only if the current form is not saving
 		/// </summary>
-		public void DesableInputPanel()
+		public void DisableInputPanel()
 		{
 			// Smart phone case test
 			if (this.currentScreen.Size != ScreenSize.Small ||
