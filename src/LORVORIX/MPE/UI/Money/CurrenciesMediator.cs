@@ -163,9 +163,9 @@ namespace LORVORIX.MPE.UI.Money
         {
             this.menuItemContextModifyCurrency = menuItemContextModifyCurrency;
         }
-        public void RegisterMenuItemContextDeleteCurrency(MenuItem menuItemConetextDeleteCurrency)
+        public void RegisterMenuItemContextDeleteCurrency(MenuItem menuItemContextDeleteCurrency)
         {
-            this.menuItemContextDeleteCurrency = menuItemConetextDeleteCurrency;
+            this.menuItemContextDeleteCurrency = menuItemContextDeleteCurrency;
         }
         public void RegisterColumnHeaderName(ColumnHeader columnHeaderName)
         {

@@ -185,9 +185,9 @@ namespace LORVORIX.MPE.UI.Money
 		}
 
 		public void RegisterMenuItemContextDeleteProfile(
-			MenuItem menuItemConetextDeleteProfile)
+			MenuItem menuItemContextDeleteProfile)
 		{
-			this.menuItemContextDeleteProfile = menuItemConetextDeleteProfile;
+			this.menuItemContextDeleteProfile = menuItemContextDeleteProfile;
 		}
 
 		public void RegisterColumnHeaderName(ColumnHeader columnHeaderName)
