@@ -14,7 +14,7 @@ namespace LORVORIX.MPE.UI.Money
 		private int accountId;
 		private DateTime from;
 		private DateTime to;
-		private string rangeTile;
+		private string rangeTitle;
 		private bool identCategories;
 
 		public ProfitAndLossHtmlReport(
@@ -22,14 +22,14 @@ namespace LORVORIX.MPE.UI.Money
 			int accountId, 
 			DateTime from, 
 			DateTime to,
-			string rangeTile,
+			string rangeTitle,
 			bool identCategories)
 		{
 			this.profileId = profileId;
 			this.accountId = accountId;
 			this.from = from;
 			this.to = to;
-			this.rangeTile = rangeTile;
+			this.rangeTitle = rangeTitle;
 			this.identCategories = identCategories;
 		}
 
@@ -49,7 +49,7 @@ namespace LORVORIX.MPE.UI.Money
 
 			// Report Header
 			HtmlReportToolkit.AddReportHeader(html, "Profit and loss");
-			HtmlReportToolkit.AddRangeTitle(html, rangeTile);
+			HtmlReportToolkit.AddRangeTitle(html, rangeTitle);
 			HtmlReportToolkit.AddSeparator(html);
 
 			if(tblReport.Rows.Count == 0)

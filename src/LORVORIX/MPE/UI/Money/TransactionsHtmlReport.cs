@@ -14,19 +14,19 @@ namespace LORVORIX.MPE.UI.Money
 		private int accountId;
 		private DateTime from;
 		private DateTime to;
-		private string rangeTile;
+		private string rangeTitle;
 		private int categoryId;
 		private LORVORIX.MPE.Domain.Action action;
 		private TransactionState state;
 
 		public TransactionsHtmlReport(int profileId, int accountId, DateTime from, DateTime to,
-			string rangeTile, int categoryId, LORVORIX.MPE.Domain.Action action, TransactionState state)
+			string rangeTitle, int categoryId, LORVORIX.MPE.Domain.Action action, TransactionState state)
 		{
 			this.profileId = profileId;
 			this.accountId = accountId;
 			this.from = from;
 			this.to = to;
-			this.rangeTile = rangeTile;
+			this.rangeTitle = rangeTitle;
 			this.categoryId = categoryId;
 			this.action = action;
 			this.state = state;
@@ -49,7 +49,7 @@ namespace LORVORIX.MPE.UI.Money
 
 			// Add start
 			HtmlReportToolkit.AddReportHeader(sb, "Transactions");
-			HtmlReportToolkit.AddRangeTitle(sb, rangeTile);
+			HtmlReportToolkit.AddRangeTitle(sb, rangeTitle);
 			HtmlReportToolkit.AddSeparator(sb);
 
 			int lastAccountId = -1;
