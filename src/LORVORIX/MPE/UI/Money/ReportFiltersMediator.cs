@@ -139,7 +139,7 @@ namespace LORVORIX.MPE.UI.Money
                 }
 
                 // FromDate
-                if (this.comboBoxRange.SelectedIndex == 0)
+                if (this.comboBoxRange.SelectedIndex == (int)Range.Custom)
                 {
                     param = paramList.Find("MONEY_" + this.reportName + "_REPORT_FROM");
                     if (param != null)
@@ -152,7 +152,7 @@ namespace LORVORIX.MPE.UI.Money
                         this.dateTimePickerToDate.Value = new DateTime(Int64.Parse(param.Value));
                     }
                 }
-                else if (this.comboBoxRange.SelectedIndex == 1)
+                else if (this.comboBoxRange.SelectedIndex == (int)Range.Until)
                 {
                     param = paramList.Find("MONEY_" + this.reportName + "_REPORT_TO");
                     if (param != null)
@@ -320,7 +320,7 @@ namespace LORVORIX.MPE.UI.Money
 
         public void SetRange()
         {
-            if (this.comboBoxRange.SelectedIndex == 0)
+            if (this.comboBoxRange.SelectedIndex == (int)Range.Custom)
             {
                 if (this.report == MoneyReport.Transactions)
                 {
@@ -331,7 +331,7 @@ namespace LORVORIX.MPE.UI.Money
                     this.panelPAL.Top = 112;
                 }
             }
-            else if (this.comboBoxRange.SelectedIndex == 1)
+            else if (this.comboBoxRange.SelectedIndex == (int)Range.Until)
             {
                 if (this.report == MoneyReport.Transactions)
                 {
