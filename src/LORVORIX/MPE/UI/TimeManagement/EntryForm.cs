@@ -767,7 +767,7 @@ namespace LORVORIX.MPE.UI.TimeManagement
 		private void dateTimePickerStartDate_DropDown(object sender, EventArgs e)
 		{
 			try {
-				mediator.DesableInputPanel();
+				mediator.DisableInputPanel();
 			}
 			catch (Exception ex) {
                 this.cancelButtonGeneral.Visible = false;
@@ -795,7 +795,7 @@ namespace LORVORIX.MPE.UI.TimeManagement
 		private void dateTimePickerEndDate_DropDown(object sender, EventArgs e)
 		{
 			try {
-				mediator.DesableInputPanel();
+				mediator.DisableInputPanel();
 			}
 			catch (Exception ex) {
                 this.cancelButtonGeneral.Visible = false;

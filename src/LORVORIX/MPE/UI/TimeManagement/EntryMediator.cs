@@ -207,7 +207,7 @@ namespace LORVORIX.MPE.UI.TimeManagement
 		/// <summary>
 		///  To be called when opening dropdown to sync input panel.
 		/// </summary>
-		public void DesableInputPanel() {
+		public void DisableInputPanel() {
 			this.closeUpCount++;
 			if (this.inputPanel.Enabled) {
 				this.inputPanel.Enabled = false;
