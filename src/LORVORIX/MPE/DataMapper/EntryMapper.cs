@@ -1054,8 +1054,8 @@ namespace LORVORIX.MPE.DataMapper
             r.Fields["Id"].Value = entry.Id;
             r.Fields["EntryDate"].Value = entry.Date;
             r.Fields["TypeId"].Value = (int) entry.Type;
-            r.Fields["ProjectId"].Value = (int) entry.ProjectId;
-            r.Fields["TaskId"].Value = (int) entry.TaskId;
+            r.Fields["ProjectId"].Value = entry.ProjectId;
+            r.Fields["TaskId"].Value = entry.TaskId;
             r.Fields["Hours"].Value = entry.Hours.Value;
             r.Fields["Comment"].Value = entry.Comment;
             r.Fields["IsRecurring"].Value = entry.IsRecurring;
@@ -1108,8 +1108,8 @@ namespace LORVORIX.MPE.DataMapper
 			
                 r.Fields["EntryDate"].Value = entry.Date;
                 r.Fields["TypeId"].Value = (int) entry.Type;
-                r.Fields["ProjectId"].Value = (int) entry.ProjectId;
-                r.Fields["TaskId"].Value = (int) entry.TaskId;
+                r.Fields["ProjectId"].Value = entry.ProjectId;
+                r.Fields["TaskId"].Value = entry.TaskId;
                 r.Fields["Hours"].Value = entry.Hours.Value;
                 r.Fields["Comment"].Value = entry.Comment;
                 r.Fields["IsRecurring"].Value = entry.IsRecurring;
@@ -1177,8 +1177,8 @@ namespace LORVORIX.MPE.DataMapper
                 while (!r.EOF)
                 {				
                     r.Fields["TypeId"].Value = (int) entry.Type;
-                    r.Fields["ProjectId"].Value = (int) entry.ProjectId;
-                    r.Fields["TaskId"].Value = (int) entry.TaskId;
+                    r.Fields["ProjectId"].Value = entry.ProjectId;
+                    r.Fields["TaskId"].Value = entry.TaskId;
                     r.Fields["Hours"].Value = entry.Hours.Value;
                     r.Fields["Comment"].Value = entry.Comment;
                     r.Update();

@@ -198,7 +198,7 @@ namespace LORVORIX.MPE.DataMapper {
                 rs.Fields["Internal"].Value = project.Internal;
 
                 if (project.Internal) {
-                    rs.Fields["Amount"].Value = (int) 0;
+                    rs.Fields["Amount"].Value = 0;
                 } else {
                     rs.Fields["Amount"].Value = project.Amount;
                 }
@@ -245,7 +245,7 @@ namespace LORVORIX.MPE.DataMapper {
                 rs.Fields["Internal"].Value = project.Internal;
 
                 if (project.Internal) {
-                    rs.Fields["Amount"].Value = (int) 0;
+                    rs.Fields["Amount"].Value = 0;
                 } else {
                     rs.Fields["Amount"].Value = project.Amount;
                 }

@@ -347,7 +347,7 @@ namespace LORVORIX.MPE.DataMapper
 
 			try
 			{
-				return (DataSet) new TransactionViewListRecordsetAdapter().Fill(r);
+				return new TransactionViewListRecordsetAdapter().Fill(r);
 			}
 			finally
 			{
@@ -373,7 +373,7 @@ namespace LORVORIX.MPE.DataMapper
 
 			try
 			{
-				return (DataSet) new TransactionViewListRecordsetAdapter().Fill(r);
+				return new TransactionViewListRecordsetAdapter().Fill(r);
 			}
 			finally
 			{
@@ -1359,7 +1359,7 @@ namespace LORVORIX.MPE.DataMapper
 					throw new TransactionNotFoundException();
 
 				sourceAccountId = (int) r.Fields["AccountId"].Value;
-				sourceAction = (Action) (int) r.Fields["ActionId"].Value;
+				sourceAction = (Action) r.Fields["ActionId"].Value;
 				sourceAmount = (double) r.Fields["Amount"].Value;
 				sourceReconciled = (bool) r.Fields["Reconciled"].Value;
 				sourceScheduled = (bool) r.Fields["Scheduled"].Value;
@@ -1582,7 +1582,7 @@ namespace LORVORIX.MPE.DataMapper
 
 			for (int i = 0; i < split.Count; i++)
 			{
-				t = (Transaction) split[i];
+				t = split[i];
 				r.AddNew();
 				r.Fields["Id"].Value = KeyGenerator.Generate("Transactions");
 				r.Fields["AccountId"].Value = transaction.AccountId;
@@ -1590,7 +1590,7 @@ namespace LORVORIX.MPE.DataMapper
 				r.Fields["Description"].Value = transaction.Description;
 				r.Fields["ActionId"].Value = (int) transaction.Action;
 				r.Fields["CategoryId"].Value = t.CategoryId;
-				r.Fields["Amount"].Value = (double) t.Amount * transferCurrencyRate;
+				r.Fields["Amount"].Value = t.Amount * transferCurrencyRate;
 				r.Fields["Reconciled"].Value = transaction.Reconciled;
 				r.Fields["Reference"].Value = transaction.Reference;
 				r.Fields["Scheduled"].Value = transaction.Scheduled;
