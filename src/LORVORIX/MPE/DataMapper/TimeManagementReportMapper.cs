@@ -165,14 +165,14 @@ namespace LORVORIX.MPE.DataMapper
 					{
 						hours = new Hours(new DateTime(startTime), DateTime.Now).Value;
 					}
-					if ((int)rs.Fields[4].Value == 1)
+					if ((EntryType)rs.Fields[4].Value == EntryType.Scheduled)
 					{
 						task.ScheduledHours = hours;
 						task.ReportedHours = 0;
 						task.ScheduledIncome = (task.ScheduledHours * price);
 						task.ReportedIncome = 0;
 					}
-					else if ((int)rs.Fields[4].Value == 2)
+					else if ((EntryType)rs.Fields[4].Value == EntryType.Reported)
 					{
 						task.ScheduledHours = 0;
 						task.ReportedHours = hours;
@@ -210,7 +210,7 @@ namespace LORVORIX.MPE.DataMapper
 					{
 						hours = new Hours(new DateTime(startTime), DateTime.Now).Value;
 					}
-					if ((int)rs.Fields[4].Value == 1)
+					if ((EntryType)rs.Fields[4].Value == EntryType.Scheduled)
 					{
 						task.ScheduledHours += hours;
 						projectScheduledHours += hours;
@@ -218,7 +218,7 @@ namespace LORVORIX.MPE.DataMapper
 						task.ScheduledIncome += income;
 						projectScheduledIncome += income;
 					}
-					else if ((int)rs.Fields[4].Value == 2)
+					else if ((EntryType)rs.Fields[4].Value == EntryType.Reported)
 					{
 						task.ReportedHours += hours;
 						projectReportedHours += hours;
