@@ -51,8 +51,8 @@ namespace LORVORIX.MPE.DataMapper
 			{
 				while (!r.EOF)
 				{
-					int p = GetProfileId((int) r.Fields[0].Value);
-					if (p != -1 && p != profileId)
+					int transferProfileId = GetProfileId((int) r.Fields[0].Value);
+					if (transferProfileId != -1 && transferProfileId != profileId)
 						count++;
 					r.MoveNext();
 				}
@@ -583,16 +583,16 @@ namespace LORVORIX.MPE.DataMapper
 				t.IsSplit = (bool) r.Fields["IsSplit"].Value;
 				t.SplitId = (int) r.Fields["SplitId"].Value;
 
-				bool c = (bool) r.Fields["Reconciled"].Value;
+				bool wasReconciled = (bool) r.Fields["Reconciled"].Value;
 
 				r.Fields["Reconciled"].Value = reconciled;
 				r.Update();
 
 				if (t.CategoryId == 0)
 				{
-					TransactionList s = LoadSplit(id);
+					TransactionList split = LoadSplit(id);
 					DeleteSplit(id);
-					InsertSplit(t, s, 1);
+					InsertSplit(t, split, 1);
 				}
 
 				if (! (bool) r.Fields["Scheduled"].Value)
@@ -604,11 +604,11 @@ namespace LORVORIX.MPE.DataMapper
 					else
 						amount = t.Amount;
 
-					if (t.Reconciled && ! c)
+					if (t.Reconciled && ! wasReconciled)
 						AccountMapper.AddToBalances(t.AccountId, amount, 0);
 					else if (! t.Reconciled)
 					{
-						if (c)
+						if (wasReconciled)
 							AccountMapper.AddToBalances(t.AccountId, amount * -1, 0);
 					}
 				}
@@ -672,11 +672,11 @@ namespace LORVORIX.MPE.DataMapper
 			Transaction t;
 			RepeatType repeatType;
 			int sourceTransactionId, every, destinationTransactionId;
-			Category c;
+			Category category;
 			Hashtable categories;
-			TransferInfo i;
+			TransferInfo info;
 			Hashtable transferInfo;
-			TransferInfoKey k;
+			TransferInfoKey key;
 			TransactionList split = null;
 
 			today = DateTime.Today;
@@ -732,42 +732,42 @@ namespace LORVORIX.MPE.DataMapper
 						t.StopAfter = Transaction.NULL_DATE;
 
 						if (categories.ContainsKey(t.CategoryId))
-							c = (Category) categories[t.CategoryId];
+							category = (Category) categories[t.CategoryId];
 						else
 						{
-							c = CategoryMapper.Load(t.CategoryId);
-							categories.Add(c.Id, c);
+							category = CategoryMapper.Load(t.CategoryId);
+							categories.Add(category.Id, category);
 						}
 
 						while (t.Date <= today)
 						{
 							dueDate = GetNextDueDate(repeatType, every, t.Date);
 							
-							if (c.Type == CategoryType.Transfer)
+							if (category.Type == CategoryType.Transfer)
 							{
-								k = new TransferInfoKey(sourceTransactionId, t.Date);
+								key = new TransferInfoKey(sourceTransactionId, t.Date);
 
-								if (transferInfo.ContainsKey(k))
+								if (transferInfo.ContainsKey(key))
 								{
-									i = (TransferInfo) transferInfo[k];
-									t.Id = i.TransferDestinationId;
-									t.TransferSourceId = i.TransferSourceId;
+									info = (TransferInfo) transferInfo[key];
+									t.Id = info.TransferDestinationId;
+									t.TransferSourceId = info.TransferSourceId;
 									t.IsDestination = true;
-									transferInfo.Remove(k);
+									transferInfo.Remove(key);
 								}
 								else
 								{
 									t.Id = KeyGenerator.Generate("Transactions");
 									t.TransferSourceId = KeyGenerator.Generate("Transactions");
 										
-									k = new TransferInfoKey(destinationTransactionId, t.Date);
-									i = new TransferInfo(k);
-									i.TransferSourceId = t.Id;
-									i.TransferDestinationId = t.TransferSourceId;
+									key = new TransferInfoKey(destinationTransactionId, t.Date);
+									info = new TransferInfo(key);
+									info.TransferSourceId = t.Id;
+									info.TransferDestinationId = t.TransferSourceId;
 
 									t.IsDestination = false;
 
-									transferInfo.Add(i.Key, i);
+									transferInfo.Add(info.Key, info);
 								}
 							}
 							else
