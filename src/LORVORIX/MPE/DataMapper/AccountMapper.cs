@@ -433,30 +433,30 @@ namespace LORVORIX.MPE.DataMapper
 					sql.Append(SqlParameterEncoder.Encode((int) rs.Fields["Id"].Value));
 					sql.Append(" And Scheduled = 0");
 					
-					Recordset rs1 = new Recordset();
-					rs1.Open(sql.ToString(), conn, LockType.ReadOnly);
+					Recordset transactions = new Recordset();
+					transactions.Open(sql.ToString(), conn, LockType.ReadOnly);
 					try
 					{
-						while (!rs1.EOF)
+						while (!transactions.EOF)
 						{
-							double value = (double) rs1.Fields["Amount"].Value;
-							if ((Action) rs1.Fields["ActionId"].Value == Action.Debit)
+							double value = (double) transactions.Fields["Amount"].Value;
+							if ((Action) transactions.Fields["ActionId"].Value == Action.Debit)
 							{
 								value *= -1;
 							}
 							worthBalance += value;
-							if ((bool) rs1.Fields["Reconciled"].Value)
+							if ((bool) transactions.Fields["Reconciled"].Value)
 							{
 								reconciledBalance += value;
 							}
 							
-							rs1.MoveNext();
+							transactions.MoveNext();
 						}
 					}
 					finally
 					{
-						try { rs1.Close(); } catch {}
-						try { rs1.Dispose(); } catch {}
+						try { transactions.Close(); } catch {}
+						try { transactions.Dispose(); } catch {}
 					}
 		
 					rs.Fields["WorthBalance"].Value = worthBalance;
