@@ -11,18 +11,18 @@ namespace LORVORIX.MPE.UI
 		{
 			public static Size DropArrowSize = new Size(8, 4);
 		}
-		private EventHandler h;
+		private EventHandler selectedIndexChanged;
 		public event EventHandler SelectedIndexChanged
 		{
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			add 
 			{
-				this.h += value;
+				this.selectedIndexChanged += value;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			remove 
 			{
-				this.h -= value;
+				this.selectedIndexChanged -= value;
 			}
 		}
 		private Bitmap bmp;
@@ -163,9 +163,9 @@ namespace LORVORIX.MPE.UI
 			{
 				base.Text = this.itemMenu.MenuItems[value].Text;
 				this.selectedIndex = value;
-				if (this.h != null)
+				if (this.selectedIndexChanged != null)
 				{
-					this.h(this, EventArgs.Empty);
+					this.selectedIndexChanged(this, EventArgs.Empty);
 				}
 			}
 		}
@@ -334,9 +334,9 @@ namespace LORVORIX.MPE.UI
 				{
 					base.Text = this.itemMenu.MenuItems[i].Text;
 					this.selectedIndex = i;
-					if (this.h != null)
+					if (this.selectedIndexChanged != null)
 					{
-						this.h(this, EventArgs.Empty);
+						this.selectedIndexChanged(this, EventArgs.Empty);
 					}
 					break;
 				}
