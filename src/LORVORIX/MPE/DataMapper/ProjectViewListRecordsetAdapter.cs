@@ -6,32 +6,32 @@ using LORVORIX.MPE.Database;
 namespace LORVORIX.MPE.DataMapper {
 	public class ProjectViewListRecordsetAdapter : RecordsetAdapter {
 		public DataSet Fill (Recordset rs) {
-            DataTable retVal;
+            DataTable table;
             DataRow row;
             DataSet dataSet;
 
             dataSet = new DataSet();
-            retVal = new DataTable();
-            retVal.Columns.Add(new DataColumn("Id", System.Type.GetType("System.Int32")));
-            retVal.Columns.Add(new DataColumn("Name", System.Type.GetType("System.String")));
-            retVal.Columns.Add(new DataColumn("Internal", System.Type.GetType("System.Boolean")));
-            retVal.Columns.Add(new DataColumn("Closed", System.Type.GetType("System.Boolean")));
-            retVal.Columns.Add(new DataColumn("PlannedHours", System.Type.GetType("System.Double")));
+            table = new DataTable();
+            table.Columns.Add(new DataColumn("Id", System.Type.GetType("System.Int32")));
+            table.Columns.Add(new DataColumn("Name", System.Type.GetType("System.String")));
+            table.Columns.Add(new DataColumn("Internal", System.Type.GetType("System.Boolean")));
+            table.Columns.Add(new DataColumn("Closed", System.Type.GetType("System.Boolean")));
+            table.Columns.Add(new DataColumn("PlannedHours", System.Type.GetType("System.Double")));
 
             while (!rs.EOF) {
-                row = retVal.NewRow();
+                row = table.NewRow();
                 row["Id"] = rs.Fields[0].Value;
                 row["Name"] = rs.Fields[1].Value;
                 row["Internal"] = rs.Fields[2].Value;
                 row["Closed"] = rs.Fields[3].Value;
                 row["PlannedHours"] = rs.Fields[4].Value;
 
-                retVal.Rows.Add(row);
+                table.Rows.Add(row);
 
                 rs.MoveNext();
             }
 
-            dataSet.Tables.Add(retVal);
+            dataSet.Tables.Add(table);
 
             return dataSet;
         }

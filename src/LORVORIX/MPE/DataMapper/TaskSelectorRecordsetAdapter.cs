@@ -6,26 +6,26 @@ using LORVORIX.MPE.Database;
 namespace LORVORIX.MPE.DataMapper {
     public class TaskSelectorRecordsetAdapter: RecordsetAdapter {
         public DataSet Fill(Recordset rs) {
-            DataTable retVal;
+            DataTable table;
             DataRow row;
             DataSet dataSet;
 
             dataSet = new DataSet();
-            retVal = new DataTable();
-            retVal.Columns.Add(new DataColumn("Id", System.Type.GetType("System.Int32")));
-            retVal.Columns.Add(new DataColumn("Name", System.Type.GetType("System.String")));
-            retVal.Columns.Add(new DataColumn("Price", System.Type.GetType("System.Double")));
+            table = new DataTable();
+            table.Columns.Add(new DataColumn("Id", System.Type.GetType("System.Int32")));
+            table.Columns.Add(new DataColumn("Name", System.Type.GetType("System.String")));
+            table.Columns.Add(new DataColumn("Price", System.Type.GetType("System.Double")));
 
             while (!rs.EOF) {
-                row = retVal.NewRow();
+                row = table.NewRow();
                 row["Id"] = rs.Fields[0].Value;
                 row["Name"] = rs.Fields[1].Value;
                 row["Price"] = rs.Fields[2].Value;
-                retVal.Rows.Add(row);
+                table.Rows.Add(row);
                 rs.MoveNext();
             }
 
-            dataSet.Tables.Add(retVal);
+            dataSet.Tables.Add(table);
             return dataSet;
         }
     }
