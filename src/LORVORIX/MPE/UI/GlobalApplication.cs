@@ -49,7 +49,7 @@ namespace LORVORIX.MPE.UI
             this.paramListSingleton = new ParamListSingleton(paramList);
         }
 
-		public void Teminate()
+		public void Terminate()
 		{
 			try
 			{

@@ -85,7 +85,7 @@ namespace LORVORIX.MPE.UI.Money {
 				moneySplashForm.Close();
 				Application.Run(moneyForm);
 				moneyForm.Dispose();
-				globalApplication.Teminate();
+				globalApplication.Terminate();
 
 				Application.Exit();
 			}

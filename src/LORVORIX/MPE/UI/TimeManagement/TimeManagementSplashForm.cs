@@ -117,7 +117,7 @@ namespace LORVORIX.MPE.UI.TimeManagement {
 				timeManagementSplashForm.Close();
 				Application.Run(timeManagementForm);
 				timeManagementForm.Dispose();
-				globalApplication.Teminate();
+				globalApplication.Terminate();
 
 				Application.Exit();
 			}
